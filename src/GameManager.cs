@@ -1190,6 +1190,7 @@ public class GameManager : MonoBehaviour {
 
                 object result = false;
                 JsonObject jsonObj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
+                jsonObj.TryGetValue("result", out result);
                 
                 if((bool)result)
                 {

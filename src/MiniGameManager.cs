@@ -304,7 +304,43 @@ public class MiniGameManager : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The server deals the round and pays it out. The winner is shown once the last banker card
+	/// is face up.
+	/// </summary>
 	public void OnClickDeal() {
+		SetButton(false);
+
+		JsonObject p = new JsonObject();
+		p.Add("P", bettedPlayer.ToString());
+		p.Add("B", bettedBanker.ToString());
+		p.Add("T", bettedTie.ToString());
+
+		WbcManager.socket.Request(Config.ROUTE_RCV_MINIGAME, p, (obj) => {
+			Debug.Log("ROUTE_RCV_MINIGAME " + obj);
+
+			baccaratInfo = Serializer.Deserialize<JsonClass.BaccaratInfo>(obj);
+			GameManager.myBalance = baccaratInfo.chips;
+
+			for(int i=0; i<baccaratInfo.pCards.Length; i++) {
+				string card = baccaratInfo.pCards[i];
+				objPlayerCardList[i].SetCard(0.3f*(i+1), card, ()=>{
+					CalcHands("P", card);
+				});
+			}
+			for(int i=0; i<baccaratInfo.bCards.Length; i++) {
+				string card = baccaratInfo.bCards[i];
+				bool isLast = i == baccaratInfo.bCards.Length-1;
+				objBankerCardList[i].SetCard(0.3f*(i+1), card, ()=>{
+					CalcHands("B", card);
+					if(isLast) {
+						SetWinner(baccaratInfo.winner);
+						SetYouWon(baccaratInfo.winAmt);
+						StartHighLight();
+					}
+				});
+			}
+		});
 	}
 
 	public void SetYouWon(string amt) {

@@ -40,7 +40,7 @@ public class PopupEmoticon : MonoBehaviour
     public void OnClickChat(UILabel labelChat)
     {
         JsonObject json = new JsonObject();
-        json.Add("src", Config.USER.accessToken);
+        json.Add("src", Config.USER.userId);
         json.Add("type", "C");
         json.Add("msg", labelChat.text);
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 using SimpleJson;
+using EasyJSON;
 
 /// <summary>
 /// Tournament entry popup. A 5-step buy-in slider (steps 0 to 4, value step 0.25) chooses how many
@@ -17,8 +18,7 @@ public class PopupTournaments : MonoBehaviour
     private JsonClass.LeadersList[] leadersList;
     private CommonPopupScript comm;
     /// <summary>
-    /// Never changed in this class, so every lookup uses tournamentInfo[0] whatever index OpenPopup
-    /// receives.
+    /// Set by SetTournamentInfo to the index OpenPopup receives.
     /// </summary>
     private int currentTournamentIdx = 0;
 
@@ -78,6 +78,8 @@ public class PopupTournaments : MonoBehaviour
     public PrefabTournamentMiniLeaderboardScript PrefabTournamentMiniLeaderboardItem;
     public PopupPlayerInfo PopupPlayerInfo;
     public PopupTournamentLeaderboard PopupTournamentLeaderboard;
+    public PopupTournamentWaiting PopupTournamentWaiting;
+    public PopupTournamentResult PopupTournamentResult;
     public GameObject objPopupTutorial;
     public GameObject objMedalCntBox;
 
@@ -344,8 +346,14 @@ public class PopupTournaments : MonoBehaviour
 
     public void SetTournamentInfo(int tournamentIdx)
     {
-        
+        currentTournamentIdx = tournamentIdx;
 
+        labelTitle.text = tournamentInfo[tournamentIdx].name.Replace("_", " ");
+        spriteMedal.spriteName = "medal_" + (tournamentIdx + 1);
+        Utils.SetMedalEffect(spriteMedal, spriteMedalEffect);
+
+        SetRings(currentRingStep);
+        labelRingCount.text = currentRingCnt + string.Empty;
     }
 
     public void GetLeadersInfo(string cityName)
@@ -353,6 +361,24 @@ public class PopupTournaments : MonoBehaviour
         comm.WbcManager.OpenLoading();
         JsonObject query0 = new JsonObject();
         query0.Add("city", cityName);
+
+        WbcManager.socket.Request(Config.ROUTE_GET_TOURNAMENTLEADERS, query0, (obj) =>
+        {
+            Debug.Log("ROUTE_GET_TOURNAMENTLEADERS " + obj);
+
+            leadersList = Serializer.Deserialize<JsonClass.LeadersList[]>(obj);
+
+            for (int i = 0; i < leadersList.Length; i++)
+            {
+                GameObject item = NGUITools.AddChild(gridTournamentLeaderboard.gameObject, PrefabTournamentMiniLeaderboardItem.gameObject);
+                item.GetComponent<PrefabTournamentMiniLeaderboardScript>().SetLeadersItem(PopupPlayerInfo, cityName, leadersList[i].userId, leadersList[i].fbId, i, leadersList[i].nickName, leadersList[i].score);
+            }
+            gridTournamentLeaderboard.Reposition();
+
+            PopupTournamentLeaderboard.InputLeadersInfo(leadersList, cityName);
+
+            comm.WbcManager.CloseLoading();
+        });
     }
 
     /// <summary>
@@ -432,6 +458,8 @@ public class PopupTournaments : MonoBehaviour
         query0.Add("round", 1);
         // Only the round-1 query sends a ring count. Round 2 sends only the name and round.
         query0.Add("betRingCnt", currentRingCnt);
+
+        BuyIn(query0);
     }
 
     public void OnClickRound2BuyIn()
@@ -444,6 +472,49 @@ public class PopupTournaments : MonoBehaviour
         JsonObject query0 = new JsonObject();
         query0.Add("tournamentName", tournamentInfo[currentTournamentIdx].name);
         query0.Add("round", 2);
+
+        BuyIn(query0);
+    }
+
+    /// <summary>
+    /// After a buy-in the waiting popup counts down the players still to come, and the result
+    /// popup opens when the tournament ends.
+    /// </summary>
+    void BuyIn(JsonObject query0)
+    {
+        WbcManager.socket.Request(Config.ROUTE_RCV_TOURNAMENTBUYIN, query0, (obj) =>
+        {
+            Debug.Log("ROUTE_RCV_TOURNAMENTBUYIN " + obj);
+
+            comm.WbcManager.CloseLoading();
+
+            object result = false;
+            JsonObject jsonObj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
+            jsonObj.TryGetValue("result", out result);
+
+            if ((bool)result)
+            {
+                WbcManager.socket.RemoveEvent(Config.EVT_ON_TOURNAMENTWAITING);
+                WbcManager.socket.RemoveEvent(Config.EVT_ON_TOURNAMENTRESULT);
+                WbcManager.socket.On(Config.EVT_ON_TOURNAMENTWAITING, (waiting) =>
+                {
+                    Debug.Log("EVT_ON_TOURNAMENTWAITING " + waiting);
+
+                    object position = null;
+                    ((JsonObject)SimpleJson.SimpleJson.DeserializeObject(waiting)).TryGetValue("position", out position);
+                    PopupTournamentWaiting.SetWaitingPopup(System.Convert.ToInt32(position));
+                });
+                WbcManager.socket.On(Config.EVT_ON_TOURNAMENTRESULT, (tournamentResult) =>
+                {
+                    Debug.Log("EVT_ON_TOURNAMENTRESULT " + tournamentResult);
+
+                    PopupTournamentResult.OpenPopup(Serializer.Deserialize<JsonClass.TournamentResult>(tournamentResult));
+                });
+
+                ClosePopup();
+                PopupTournamentWaiting.OpenPopup(tournamentInfo[currentTournamentIdx].name);
+            }
+        });
     }
 
     public void OpenTutorial(bool showDoNotShowBtn)

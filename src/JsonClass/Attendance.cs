@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class Attendance
+	{
+		public string[] reward;
+		public bool[] record;
+	}
+}

@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class Cards
+	{
+		public string[] pCards;
+		public string[] bCards;
+	}
+}

@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class CommonInfo
+	{
+		public string clientVersion;
+		public NoticeItem[] noticeList;
+	}
+}

@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class GroupInfo
+	{
+		public string city;
+		public string stake;
+	}
+}

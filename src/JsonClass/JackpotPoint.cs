@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class JackpotPoint
+	{
+		public string city;
+		public string point;
+	}
+}

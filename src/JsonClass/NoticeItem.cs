@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class NoticeItem
+	{
+		public string img;
+		public string url;
+	}
+}

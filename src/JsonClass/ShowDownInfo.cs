@@ -1,0 +1,6 @@
+namespace JsonClass
+{
+	public class ShowDownInfo
+	{
+	}
+}

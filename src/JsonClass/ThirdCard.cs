@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class ThirdCard
+	{
+		public string where;
+		public string[] card;
+	}
+}

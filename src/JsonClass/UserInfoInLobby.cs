@@ -1,0 +1,8 @@
+namespace JsonClass
+{
+	public class UserInfoInLobby
+	{
+		public string userId;
+		public string fbId;
+	}
+}

@@ -1,0 +1,9 @@
+namespace JsonClass
+{
+	public class Winner
+	{
+		public string userId;
+		public string gainAmt;
+		public bool isMainPot;
+	}
+}

@@ -1,0 +1,15 @@
+// Stands in for the Facebook SDK for Unity's AccessToken: the token of the local stand-in account.
+namespace Facebook.Unity {
+	public class AccessToken {
+		public AccessToken(string tokenString, string userId) {
+			TokenString = tokenString;
+			UserId = userId;
+		}
+
+		public static AccessToken CurrentAccessToken { get; internal set; }
+
+		public string TokenString { get; private set; }
+
+		public string UserId { get; private set; }
+	}
+}

@@ -1,0 +1,5 @@
+// Stands in for the Facebook SDK for Unity's ILoginResult.
+namespace Facebook.Unity {
+	public interface ILoginResult : IResult {
+	}
+}

@@ -1,0 +1,94 @@
+// Stands in for NGUI's layout and scrolling: UIWidgetContainer, UIGrid, UIScrollView, SpringPanel, UIProgressBar, UISlider.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIWidgetContainer : MonoBehaviour
+{
+}
+
+public class UIGrid : UIWidgetContainer
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool hideInactive;
+
+	void Start() {
+		Reposition();
+	}
+
+	// Child i goes to its cell, lines of maxPerLine (0: one line), each keeping its z.
+	public virtual void Reposition() {
+		int x = 0, y = 0;
+		for (int i = 0; i < transform.childCount; i++) {
+			Transform t = transform.GetChild(i);
+			if (hideInactive && !t.gameObject.activeSelf) continue;
+			float z = t.localPosition.z;
+			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
+			if (++x >= maxPerLine && maxPerLine > 0) {
+				x = 0;
+				++y;
+			}
+		}
+	}
+}
+
+public class UIScrollView : MonoBehaviour
+{
+	public Vector2 customMovement;
+
+	public void ResetPosition() {
+	}
+}
+
+// Enabled by code after it sets target: moves the panel there and shifts its clip the other way, then stops.
+public class SpringPanel : MonoBehaviour
+{
+	public Vector3 target;
+	public float strength = 10f;
+
+	public SpringPanel() {
+		isOn = false;
+	}
+
+	void Update() {
+		Vector3 before = transform.localPosition;
+		Vector3 after = before + (target - before) * (1f - (float)Math.Exp(-strength * Time.deltaTime));
+		if ((after - target).sqrMagnitude < 0.01f) {
+			after = target;
+			enabled = false;
+		}
+		transform.localPosition = after;
+		UIPanel panel = GetComponent<UIPanel>();
+		panel.clipOffset = new Vector2(panel.clipOffset.x - (after.x - before.x), panel.clipOffset.y - (after.y - before.y));
+	}
+}
+
+public class UIProgressBar : UIWidgetContainer
+{
+	public int numberOfSteps;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	float mValue = 1f;
+
+	// Clamped to 0..1; with numberOfSteps > 1 it reads back snapped to the nearest notch. onChange runs when the
+	// notch changes on a started, active and enabled bar.
+	public float value {
+		get { return numberOfSteps > 1 ? Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : mValue; }
+		set {
+			float before = this.value;
+			mValue = Mathf.Clamp01(value);
+			if (before != this.value && started && live) EventDelegate.Execute(onChange);
+		}
+	}
+
+	public void ForceUpdate() {
+	}
+}
+
+public class UISlider : UIProgressBar
+{
+}
