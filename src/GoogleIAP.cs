@@ -22,7 +22,9 @@ public class GoogleIAP
 	private void OnPurchaseSucceeded(GooglePurchase purchase)
 	{
 		Debug.Log("purchaseSucceededEvent " + purchase.productId);
-		if (purchaseListener != null) {
+		// The billing events are static and outlive a wrapper that has been replaced; only the
+		// current one answers.
+		if (WbcManager.googleIAP == this && purchaseListener != null) {
 			purchaseListener(purchase);
 		}
 	}
@@ -30,6 +32,8 @@ public class GoogleIAP
 	private void OnPurchaseFailed(string error, int response)
 	{
 		Debug.Log("purchaseFailedEvent " + error + " " + response);
-		GameObject.Find("WbcManager").GetComponent<WbcManager>().CloseLoading();
+		if (WbcManager.googleIAP == this) {
+			GameObject.Find("WbcManager").GetComponent<WbcManager>().CloseLoading();
+		}
 	}
 }

@@ -114,6 +114,18 @@ public class TableManager : MonoBehaviour {
 		SendBetting(where, selectedChip.ToString(), null);
 	}
 
+	bool IsEnoughChips(ulong amt) {
+		PrefabUserScript me = GameManager.GetUserObject(Config.USER.userId);
+		if (me == null)
+			return false;
+
+		if (Utils.ConvertChipsStringToUlong(me.userBalance) < amt) {
+			SetBetMent(Localization.Get("Text_NotEnoughChips"));
+			return false;
+		}
+		return true;
+	}
+
 	void SendBetting(string where, string amt, Action cb) {
 		JsonObject p = new JsonObject();
 		p.Add("userId", Config.USER.userId);
@@ -142,18 +154,6 @@ public class TableManager : MonoBehaviour {
 			return;
 
 		SendRebet(spotList, 0, cb);
-	}
-
-	bool IsEnoughChips(ulong amt) {
-		PrefabUserScript me = GameManager.GetUserObject(Config.USER.userId);
-		if (me == null)
-			return false;
-
-		if (Utils.ConvertChipsStringToUlong(me.userBalance) < amt) {
-			SetBetMent(Localization.Get("Text_NotEnoughChips"));
-			return false;
-		}
-		return true;
 	}
 
 	void SendRebet(List<int> spotList, int n, Action cb) {

@@ -101,9 +101,15 @@ namespace Server {
 				req = new JObject();
 			}
 			object reply;
-			lock (Gate) {
-				World.RollDay();
-				reply = Handle(s, route, req);
+			try {
+				lock (Gate) {
+					World.RollDay();
+					reply = Handle(s, route, req);
+				}
+			}
+			catch (Exception e) {
+				Console.WriteLine("server: " + route + ": " + e);
+				reply = null;
 			}
 			if (type == PomeloCodec.Request)
 				s.Reply(id, Json(reply ?? "{}"));
