@@ -10,11 +10,12 @@ public static class SceneBuilder
 {
 	static readonly Assembly game = typeof(GameManager).Assembly;
 
-	// Each scene's root objects, each named after its script.
+	// Each scene's root objects, each named after its script (the table's emoticon and keyboard panels, which no
+	// field names, too).
 	static readonly Dictionary<string, string[]> roots = new Dictionary<string, string[]> {
 		{ "Scene0_Loading", new[] { "WbcManager", "SoundsManager" } },
 		{ "Scene1_Lobby", new[] { "LobbyManager", "WbcManager" } },
-		{ "Scene2_GameTable", new[] { "GameManager", "WbcManager" } }
+		{ "Scene2_GameTable", new[] { "GameManager", "WbcManager", "PopupEmoticon", "PopupKeyboardInput" } }
 	};
 
 	// Popup* scripts that are panels on screen, sliding in and out by tweens; every other popup starts hidden.
@@ -27,6 +28,12 @@ public static class SceneBuilder
 	static readonly Dictionary<string, string[]> elementNames = new Dictionary<string, string[]> {
 		{ "MiniGameManager.objChipList", new[] { "SpriteChip100", "SpriteChip1k", "SpriteChip10k", "SpriteChip100k", "SpriteChip1m" } },
 		{ "PopupNotice.textureNoticeList", new[] { "TextureNotice1", "TextureNotice2", "TextureNotice3", "TextureNotice4" } }
+	};
+
+	// Single objects whose names the code reads: PopupChooseTable's stake tabs.
+	static readonly Dictionary<string, string> objectNames = new Dictionary<string, string> {
+		{ "PopupChooseTable.tab100", "Tab0" }, { "PopupChooseTable.tab1K", "Tab1" }, { "PopupChooseTable.tab10K", "Tab2" },
+		{ "PopupChooseTable.tab100K", "Tab3" }, { "PopupChooseTable.tab1M", "Tab4" }, { "PopupChooseTable.tab10M", "Tab5" }
 	};
 
 	static readonly HashSet<GameObject> templates = new HashSet<GameObject>();
@@ -68,7 +75,7 @@ public static class SceneBuilder
 			if (f.DeclaringType.Assembly != game || f.GetValue(owner) != null) continue;
 			Type t = f.FieldType;
 			if (t.IsArray && IsPart(t.GetElementType())) f.SetValue(owner, MakeArray(owner, f));
-			else if (IsPart(t)) f.SetValue(owner, Part(owner, f.Name, t));
+			else if (IsPart(t)) f.SetValue(owner, Part(owner, objectNames.GetValueOrDefault(owner.GetType().Name + "." + f.Name, f.Name), t));
 		}
 	}
 
@@ -96,6 +103,12 @@ public static class SceneBuilder
 		GameObject go = new GameObject(name);
 		if (Hidden(type)) go.SetActive(false);
 		else go.transform.SetParent(owner.transform);
+		// "Do not show again" check marks start unchecked.
+		if (name == "objCheckBtn") go.SetActive(false);
+		// The tournament result shows one of its panels.
+		if (owner is PopupTournamentResult && name.StartsWith("objGroup")) go.SetActive(false);
+		// The table's word and emoticon group, and a seat's chat bubble, emoticon and dealt mark, show on cue.
+		if (name == "objGroupWordAndEmoticon" || name == "objGroupChat" || name == "objEmoticon" || name == "spriteDealtCheck") go.SetActive(false);
 		if (type == typeof(GameObject)) return go;
 		Component c = Add(go, type);
 		UIProgressBar bar = c as UIProgressBar;
@@ -104,6 +117,11 @@ public static class SceneBuilder
 			new GameObject("Foreground").AddComponent<UISprite>().transform.SetParent(go.transform);
 			MethodInfo m = owner.GetType().GetMethods().FirstOrDefault(x => x.Name.StartsWith("OnChange") && x.GetParameters().Length == 0);
 			if (m != null) bar.onChange.Add(new EventDelegate((EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), owner, m)));
+			// The tournament buy-in slider has a notch for each ring choice and starts at one ring.
+			if (name == "sliderBuyIn") {
+				bar.numberOfSteps = 5;
+				bar.value = 0.25f;
+			}
 		}
 		return c;
 	}

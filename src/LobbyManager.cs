@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AvoEx;
 using EasyJSON;
 using SimpleJson;
 
@@ -57,7 +56,6 @@ public class LobbyManager : MonoBehaviour {
 		// coming back from a table.
 		bool isFirstVisit = Config.PREV_PLAYING_TABLE.Equals("-1");
 		RefreshLobbyInfo(false, delegate() {
-			PopupSpin.SetSpinTimer(Config.USER.dailyRemainedTime);
 			if (isFirstVisit) {
 				OpenStartPopups();
 			}
@@ -112,6 +110,8 @@ public class LobbyManager : MonoBehaviour {
 			labelChips.text = "$" + Utils.ConvertChipsStringToString(Config.USER.chips, 14);
 			labelLevel.text = Config.USER.level + string.Empty;
 			labelVipLevel.text = Config.USER.vipLevel;
+			// A spin restarts the wheel's countdown.
+			PopupSpin.SetSpinTimer(Config.USER.spinRemainedTime);
 
 			if (action != null) {
 				action();
@@ -129,10 +129,7 @@ public class LobbyManager : MonoBehaviour {
 			if (!Config.SETTING.EVENT1_TIME.Equals(today)) {
 				PopupEvent.OpenPopup();
 			}
-			// The server marks a day in attendance.record when it pays that day's bonus; the popup
-			// shows it once a day.
-			if (Array.IndexOf(Config.USER.attendance.record, true) >= 0 && !EncryptPrefs.GetString("ATTENDANCE", "0/0/0").Equals(today)) {
-				EncryptPrefs.SetString("ATTENDANCE", today);
+			if (Config.USER.isDailyBonus) {
 				PopupDailyBonus.OpenPopup();
 			}
 		};

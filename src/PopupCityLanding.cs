@@ -209,10 +209,14 @@ public class PopupCityLanding : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Uses the table prefab only, so this path needs obj1 set in OpenPopup.
-    /// </summary>
     public void OnClickLeaderboard(){
-        PrefabLobbyTableScript.OnClickLeaderboard();
+        if (PrefabLobbyTableScript != null)
+        {
+            PrefabLobbyTableScript.OnClickLeaderboard();
+        }
+        else
+        {
+            GameObject.Find("LobbyManager").GetComponent<LobbyManager>().PopupCityLeaderboard.OpenPopup(PrefabLobbyTableListScript.city);
+        }
     }
 }

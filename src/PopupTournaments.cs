@@ -509,8 +509,10 @@ public class PopupTournaments : MonoBehaviour
                     Debug.Log("EVT_ON_TOURNAMENTRESULT " + tournamentResult);
 
                     PopupTournamentResult.OpenPopup(Serializer.Deserialize<JsonClass.TournamentResult>(tournamentResult));
+                    comm.WbcManager.LobbyManager.RefreshLobbyInfo(true, null);
                 });
 
+                comm.WbcManager.LobbyManager.RefreshLobbyInfo(true, null);
                 ClosePopup();
                 PopupTournamentWaiting.OpenPopup(tournamentInfo[currentTournamentIdx].name);
             }

@@ -25,7 +25,7 @@ public class Setting
 		setting.NOTIFICATION = EncryptPrefs.GetInt("NOTIFICATION", 1) != 0;
 		setting.LANGUAGE = EncryptPrefs.GetInt("LANGUAGE", 0);
 		setting.ISLANGUAGE_MODIF = EncryptPrefs.GetInt("ISLANGUAGEMODIF", 0) != 0;
-		setting.TUTORIAL = EncryptPrefs.GetInt("TUTORIAL", 0) != 0;
+		setting.TUTORIAL = EncryptPrefs.GetInt("TUTORIAL", 1) != 0;
 		setting.NOTICE_TIME = EncryptPrefs.GetString("NOTICE", "0/0/0");
 		setting.EVENT1_TIME = EncryptPrefs.GetString("EVENT1", "0/0/0");
 		return setting;

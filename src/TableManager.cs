@@ -344,6 +344,11 @@ public class TableManager : MonoBehaviour {
 		labelBankerScore.text = result.bankerSum.ToString();
 		scoreTransaction = true;
 
+		// the round in the side log, its winner in yellow as a chat line's nick: "BANKER : P 1 - B 5"
+		string winnerText = Localization.Get(result.winner == "P" ? "MiniGame_Text_Player" : result.winner == "B" ? "MiniGame_Text_Banker" : "MiniGame_Text_Tie");
+		GameManager.WbcManager.PopupSidePopup.InputLog(winnerText + " : P " + result.playerSum + " - B " + result.bankerSum, winnerText + " : ");
+		GameManager.WbcManager.PopupSidePopup.AddLog(false);
+
 		switch (result.winner) {
 		case "P":
 			SoundsManager.PlayDealerPlayerWins();

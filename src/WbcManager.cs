@@ -206,6 +206,12 @@ public class WbcManager : MonoBehaviour
 			GetLobbyData();
 		} else if (sceneName.Equals("Scene2_GameTable")) {
 			SceneManager.LoadSceneAsync("Scene1_Lobby");
+		} else {
+			// The login popup's callback leaves the popup and the loading overlay to the scene.
+			if (PopupLogin.gameObject.activeSelf) {
+				PopupLogin.ClosePopup();
+			}
+			CloseLoading();
 		}
 	}
 

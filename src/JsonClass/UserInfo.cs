@@ -18,6 +18,8 @@ namespace JsonClass
 		public bool isLike;
 		public bool isFriend;
 		public int dailyRemainedTime;
+		public int spinRemainedTime;
+		public bool isDailyBonus;
 		public DailyMission[] dailyMission2;
 		public Attendance attendance;
 		public UserRecord record;

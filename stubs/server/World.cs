@@ -135,7 +135,7 @@ namespace Server {
 			return false;
 		}
 
-		User Find(string userId)
+		public User Find(string userId)
 		{
 			return users.Find(u => u.Id == userId);
 		}

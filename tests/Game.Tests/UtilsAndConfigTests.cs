@@ -34,8 +34,8 @@ public class UtilsAndConfigTests {
 		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid()));
 		try {
 			Config.LoadSetting();
-			Assert.True(Config.SETTING.SOUND && Config.SETTING.VIBRATE && Config.SETTING.CHAT && Config.SETTING.NOTIFICATION);
-			Assert.False(Config.SETTING.TUTORIAL || Config.SETTING.ISLANGUAGE_MODIF);
+			Assert.True(Config.SETTING.SOUND && Config.SETTING.VIBRATE && Config.SETTING.CHAT && Config.SETTING.NOTIFICATION && Config.SETTING.TUTORIAL);
+			Assert.False(Config.SETTING.ISLANGUAGE_MODIF);
 			Assert.Equal(0, Config.SETTING.LANGUAGE);
 			Assert.Equal("0/0/0", Config.SETTING.NOTICE_TIME);
 
