@@ -15,6 +15,8 @@ namespace Server {
 		public static double SqueezeSeconds = 10;
 		public static double ThirdCardSqueezeSeconds = 7;
 		public static double DealSeconds = 3;
+		// the client burns its cards about 4 s after the cut card shows, one off its count each
+		public static double BurnSeconds = 6;
 		public static double ResultSeconds = 4;
 		public static double ClearSeconds = 2;
 		public static double TournamentStepSeconds = 2;

@@ -306,13 +306,13 @@ namespace Server {
 					string first = Draw();
 					for (int i = Rules.BurnCount(first); i > 0; i--)
 						Draw();
-					Push(Routes.EVT_ON_BURNCARD, new { card = first, remainedCardCnt = shoe.Count });
+					Push(Routes.EVT_ON_BURNCARD, new { card = first, remainedCardCnt = shoe.Count + Rules.BurnCount(first) });
 					Push(Routes.EVT_ON_SCOREBOARD, History);
 					burned = true;
 				}
 			}
 			if (burned)
-				await server.Delay(GameServer.DealSeconds);
+				await server.Delay(GameServer.BurnSeconds);
 
 			lock (server.Gate) {
 				phase = "bet";

@@ -232,10 +232,11 @@ public class TableJobsTests {
 			Assert.True(game.RunUntil(() => Table.labelBetMent.text == Localization.Get("Text_Ment_5")), "no burn");
 			string cut = Cards.objBurningCard.GetComponent<UISprite>().spriteName;
 			Assert.Equal(Rules.BurnCount(cut), Cards.gridBurning.transform.childCount);
-			Assert.Equal((8 * 52 - 1 - Rules.BurnCount(cut)).ToString(), Table.labelRemainedCardCnt.text);
+			Assert.Equal((8 * 52 - 1).ToString(), Table.labelRemainedCardCnt.text);
 
-			// betting: a countdown, Deal and Clear on
+			// betting, once the burned cards are off the count: a countdown, Deal and Clear on
 			Assert.True(game.RunUntil(() => GameManager.isBettingTime), "no betting time");
+			Assert.Equal((8 * 52 - 1 - Rules.BurnCount(cut)).ToString(), Table.labelRemainedCardCnt.text);
 			Assert.Equal("1", Table.labelBettingTime.text);
 			Assert.True(Table.labelBettingTime.gameObject.activeSelf && Enabled(Table.objBtnDeal) && Enabled(Table.objBtnClear));
 
