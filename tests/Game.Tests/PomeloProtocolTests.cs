@@ -77,4 +77,22 @@ public class PomeloProtocolTests {
 		Assert.Equal("onChat", protocol.decode(Bytes("{}", 0x07, 0, 5)).route);
 		Assert.Null(protocol.decode(Bytes("{}", 0x07, 0, 6)));
 	}
+
+	[Fact]
+	public void HeartbeatsKeepAnIdleConnectionOpen()
+	{
+		Server.GameServer.HeartbeatSeconds = 1;
+		try {
+			using (GameFixture game = new GameFixture()) {
+				game.LoginAsGuest();
+				Assert.False(game.RunUntil(GameFixture.Shown<PopupReconnecting>, 5f), "the connection dropped");
+
+				bool answered = false;
+				WbcManager.socket.Request(Config.ROUTE_RCV_PING, null, (obj) => answered = true);
+				Assert.True(game.RunUntil(() => answered));
+			}
+		} finally {
+			Server.GameServer.HeartbeatSeconds = 10;
+		}
+	}
 }
