@@ -228,6 +228,8 @@ public class TableManager : MonoBehaviour {
 
 		labelBettingTime.text = ((int)Math.Ceiling(time / 1000f)).ToString();
 		labelBettingTime.gameObject.SetActive(tf);
+		if (tf)
+			SetBetMent(string.Empty);
 	}
 
 	/// <summary>
