@@ -429,6 +429,9 @@ namespace Server {
 				u.WinStreak = back > mine.Sum() ? u.WinStreak + 1 : 0;
 			}
 			world.Jackpots[City] += staked / 100;
+			// the winner's table learns the amount paid before the result opens its popup
+			if (bettors.Any(x => x.WinStreak >= JackpotStreak))
+				Push(Routes.EVT_ON_JACKPOT, new { city = City, point = world.Jackpots[City].ToString() });
 			foreach (User u in bettors.Where(x => x.WinStreak >= JackpotStreak)) {
 				u.WinStreak = 0;
 				jackpot.Add(u.Id);

@@ -485,6 +485,8 @@ public class TableJobsTests {
 			WbcManager wbc = GameFixture.Live<WbcManager>();
 			Assert.True(game.RunUntil(() => wbc.objLineNotice.activeSelf), "no line notice");
 			Assert.StartsWith(Config.USER.nickName + " won the MANILA jackpot: $", wbc.labelLineNotice.text);
+			string paid = wbc.labelLineNotice.text.Substring(wbc.labelLineNotice.text.LastIndexOf('$') + 1);
+			Assert.Equal("$" + Utils.ConvertChipsStringToString(paid, 12), popup.labelAmt.text);
 		}
 	}
 
