@@ -25,12 +25,7 @@ public class PopupFriends : MonoBehaviour {
 	private void GetFriends() {
 		WbcManager.socket.Request(Config.ROUTE_GET_FRIENDS, null, (obj) => {
 			Debug.Log("ROUTE_GET_FRIENDS " + obj);
-			// "{}" means no friends.
-			if (!obj.Equals("{}")) {
-				Config.MY_FRIENDS_LIST = Serializer.Deserialize<JsonClass.FriendItem[]>(obj);
-			} else {
-				Config.MY_FRIENDS_LIST = new JsonClass.FriendItem[0];
-			}
+			Config.MY_FRIENDS_LIST = Serializer.Deserialize<JsonClass.FriendItem[]>(obj);
 			SetFriends();
 		});
 	}

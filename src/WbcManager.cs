@@ -230,12 +230,7 @@ public class WbcManager : MonoBehaviour
 
 				socket.Request(Config.ROUTE_GET_FRIENDS, null, (_obj) => {
 					Debug.Log("ROUTE_GET_FRIENDS " + _obj);
-					// "{}" means no friends.
-					if (!_obj.Equals("{}")) {
-						Config.MY_FRIENDS_LIST = Serializer.Deserialize<JsonClass.FriendItem[]>(_obj);
-					} else {
-						Config.MY_FRIENDS_LIST = null;
-					}
+					Config.MY_FRIENDS_LIST = Serializer.Deserialize<JsonClass.FriendItem[]>(_obj);
 
 					Config.PREV_PLAYING_TABLE = "-1";
 					SceneManager.LoadSceneAsync("Scene1_Lobby");
