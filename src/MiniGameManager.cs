@@ -305,8 +305,8 @@ public class MiniGameManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The server deals the round and pays it out. The winner is shown once the last banker card
-	/// is face up.
+	/// The server deals the round and pays it out. The banker's cards turn after the player's, and
+	/// the winner is shown once the last of them is face up.
 	/// </summary>
 	public void OnClickDeal() {
 		SetButton(false);
@@ -331,7 +331,7 @@ public class MiniGameManager : MonoBehaviour {
 			for(int i=0; i<baccaratInfo.bCards.Length; i++) {
 				string card = baccaratInfo.bCards[i];
 				bool isLast = i == baccaratInfo.bCards.Length-1;
-				objBankerCardList[i].SetCard(0.3f*(i+1), card, ()=>{
+				objBankerCardList[i].SetCard(0.3f*(baccaratInfo.pCards.Length+i+1), card, ()=>{
 					CalcHands("B", card);
 					if(isLast) {
 						SetWinner(baccaratInfo.winner);
