@@ -27,6 +27,7 @@ public sealed class GameFixture : IDisposable
 		GameServer.SqueezeSeconds = 2;
 		GameServer.ThirdCardSqueezeSeconds = 2;
 		GameServer.DealSeconds = 0.5;
+		GameServer.BurnSeconds = 0.5;
 		GameServer.ResultSeconds = 0.5;
 		GameServer.ClearSeconds = 0.5;
 		GameServer.TournamentStepSeconds = 0.5;

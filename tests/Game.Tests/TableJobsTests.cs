@@ -227,6 +227,7 @@ public class TableJobsTests {
 	{
 		using (GameFixture game = new GameFixture()) {
 			GameServer.BettingSeconds = 1;
+			GameServer.BurnSeconds = 6;
 			SitAtTable(game);
 			// a new shoe: the cut card shows and as many cards as it counts are burned
 			Assert.True(game.RunUntil(() => Table.labelBetMent.text == Localization.Get("Text_Ment_5")), "no burn");
