@@ -34,11 +34,14 @@ public static class Commands
 		case "resume":
 			Engine.SendApplicationPause(w[0] == "pause");
 			return none;
+		case "back":
+			Input.Press(KeyCode.Escape);
+			return none;
 		case "quit":
 			Application.Quit();
 			return none;
 		}
-		return Say("unknown command: " + line.Trim() + " (click <Type>[#n].<Method> [args…], keyboard <text>, show [<Type>[#n]], wait <seconds>, pause, resume, quit)");
+		return Say("unknown command: " + line.Trim() + " (click <Type>[#n].<Method> [args…], keyboard <text>, show [<Type>[#n]], wait <seconds>, pause, resume, back, quit)");
 	}
 
 	// Calls a public method of the n-th live component of a type, as an NGUI button's EventDelegate does.

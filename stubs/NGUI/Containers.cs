@@ -9,30 +9,17 @@ public class UIWidgetContainer : MonoBehaviour
 
 public class UIGrid : UIWidgetContainer
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool hideInactive;
+	const float cellWidth = 200f;
 
 	void Start() {
 		Reposition();
 	}
 
-	// Child i goes to its cell, lines of maxPerLine (0: one line), each keeping its z.
+	// Child i goes to its cell of one line, keeping its z.
 	public virtual void Reposition() {
-		int x = 0, y = 0;
 		for (int i = 0; i < transform.childCount; i++) {
 			Transform t = transform.GetChild(i);
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) {
-				x = 0;
-				++y;
-			}
+			t.localPosition = new Vector3(cellWidth * i, 0f, t.localPosition.z);
 		}
 	}
 }

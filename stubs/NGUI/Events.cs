@@ -37,9 +37,6 @@ public class UIEventTrigger : MonoBehaviour
 
 public class UISpriteAnimation : MonoBehaviour
 {
-	public bool isPlaying { get; private set; }
-
 	public void Play() {
-		isPlaying = true;
 	}
 }

@@ -101,10 +101,6 @@ public abstract class UITweener : MonoBehaviour
 		onFinished.Add(new EventDelegate(del));
 	}
 
-	public void AddOnFinished(EventDelegate.Callback del) {
-		onFinished.Add(new EventDelegate(del));
-	}
-
 	protected abstract void OnUpdate(float factor);
 }
 

@@ -93,6 +93,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in all) {
 					if (b.live && b.started) b.Send("LateUpdate");
 				}
+				Input.down = null;
 			}
 			while (destroyQueue.Count > 0) {
 				Object[] queue = destroyQueue.ToArray();
@@ -150,6 +151,7 @@ namespace UnityEngine
 			quit = paused = false;
 			SceneManager.active = "";
 			TouchScreenKeyboard.open = null;
+			Input.down = null;
 			Time.Reset();
 		}
 

@@ -9,19 +9,28 @@ namespace UnityEngine
 			Console.WriteLine(message == null ? "Null" : message.ToString());
 		}
 
-		public static void LogWarning(object message) {
-			Console.WriteLine("Warning: " + message);
-		}
-
 		public static void LogError(object message) {
 			Console.WriteLine("Error: " + message);
 		}
 	}
 
-	// No hardware keys are pressed here.
+	public enum KeyCode { Escape = 27 }
+
+	// No hardware keys are typed here; the host holds a key down for one frame.
 	public static class Input
 	{
+		internal static KeyCode? down;
+
 		public static string inputString => "";
+
+		public static bool GetKeyDown(KeyCode key) {
+			return down == key;
+		}
+
+		// Thread-safe: the key is down in the next frame only.
+		public static void Press(KeyCode key) {
+			Engine.Post(() => down = key);
+		}
 	}
 
 	public static class Handheld

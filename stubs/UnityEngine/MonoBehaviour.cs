@@ -83,9 +83,5 @@ namespace UnityEngine
 			}
 			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
 		}
-
-		public void StopAllCoroutines() {
-			Engine.StopCoroutines(this);
-		}
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
 		// Like Unity, one frame counts at most a third of a second, and the first frame none.
 		internal static void Tick(bool paused) {

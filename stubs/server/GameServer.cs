@@ -26,10 +26,6 @@ namespace Server {
 		public static string ClientVersion = "1.0.0";
 		public static long StartChips = 1000000;
 
-		// a 1x1 transparent PNG, the notice image
-		static readonly byte[] NoticeImage = Convert.FromBase64String(
-			"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
-
 		internal readonly object Gate = new object();
 		internal readonly CancellationTokenSource Stopping = new CancellationTokenSource();
 		internal readonly World World;
@@ -80,12 +76,7 @@ namespace Server {
 					await new Session(this, ws.WebSocket).Run(Stopping.Token);
 					return;
 				}
-				if (context.Request.Url.AbsolutePath.StartsWith("/notice/")) {
-					context.Response.ContentType = "image/png";
-					context.Response.OutputStream.Write(NoticeImage, 0, NoticeImage.Length);
-				}
-				else
-					context.Response.StatusCode = 404;
+				context.Response.StatusCode = 404;
 				context.Response.Close();
 			}
 			catch (Exception e) {

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace Server {
 	static class PomeloCodec {
-		public const int Handshake = 1, HandshakeAck = 2, Heartbeat = 3, Data = 4, Kick = 5;
+		public const int Handshake = 1, HandshakeAck = 2, Heartbeat = 3, Data = 4;
 		public const int Request = 0, Notify = 1, Response = 2, Push = 3;
 
 		/// <summary>1-byte type, 3-byte big-endian body length, body.</summary>

@@ -86,17 +86,14 @@ namespace Server {
 			return (int)(((Week(Today()) + 1) * 7 - 3) * 86400 - (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds);
 		}
 
-		/// <summary>At a new day the leaderboard prizes go out as mail and the daily records start over.</summary>
+		/// <summary>At a new day the daily records start over.</summary>
 		public void RollDay()
 		{
 			long today = Today();
 			if (today == day)
 				return;
 			if (day >= 0) {
-				Award(u => u.DailyScore, 3, DailyPrizes);
 				bool newWeek = Week(today) != Week(day);
-				if (newWeek)
-					Award(u => u.WeeklyScore, 4, WeeklyPrizes);
 				foreach (User u in users) {
 					u.DailyScore = 0;
 					if (newWeek)
@@ -108,13 +105,6 @@ namespace Server {
 				}
 			}
 			day = today;
-		}
-
-		void Award(Func<User, long> score, int category, long[] prizes)
-		{
-			List<User> top = Ranked(score);
-			for (int i = 0; i < top.Count && i < prizes.Length; i++)
-				top[i].Mails.Add(new Mail { Id = NextMailId(), Category = category, Msg = (i + 1).ToString(), Amt = prizes[i] });
 		}
 
 		string NextMailId()
@@ -602,7 +592,10 @@ namespace Server {
 		{
 			return new {
 				clientVersion = GameServer.ClientVersion,
-				noticeList = new[] { new { img = "http://127.0.0.1:" + server.Port + "/notice/1.png", url = "" } }
+				noticeList = new[] {
+					new { img = "notice_event", url = "https://example.com/event" },
+					new { img = "notice_update", url = "https://example.com/update" }
+				}
 			};
 		}
 

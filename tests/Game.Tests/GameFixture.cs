@@ -94,6 +94,39 @@ public sealed class GameFixture : IDisposable
 		Assert.True(RunUntil(() => Scene == "Scene1_Lobby" && Live<LobbyManager>() != null), "no lobby");
 	}
 
+	/// <summary>From the first start to my seat at the lobby's first table; returns its room.</summary>
+	public string SitAtTable()
+	{
+		LoginAsGuest();
+		Assert.True(RunUntil(() => Live<PrefabLobbyTableScript>() != null && Live<PrefabLobbyTableScript>().roomId != null), "no tables");
+		string roomId = Live<PrefabLobbyTableScript>().roomId;
+		Assert.Empty(Click("PrefabLobbyTableScript.StartPlay"));
+		Assert.True(RunUntil(() => Scene == "Scene2_GameTable" && Live<TableManager>() != null && Live<GameManager>().UserObjList[0].userId == Config.USER.userId), "not seated");
+		return roomId;
+	}
+
+	/// <summary>The app is quit and started again on this device: the prefs are read back from a copy of their file.</summary>
+	public void Restart()
+	{
+		string dir = Environment.GetEnvironmentVariable("GAME_PREFS_DIR"), copy = Path.Combine(dir, "again");
+		Directory.CreateDirectory(copy);
+		if (File.Exists(Path.Combine(dir, "prefs.dat"))) File.Copy(Path.Combine(dir, "prefs.dat"), Path.Combine(copy, "prefs.dat"));
+		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", copy);
+		WbcManager.socket.Close();
+		Engine.Reset();
+		Config.USER = null;
+		Config.SETTING = null;
+		SceneManager.LoadSceneAsync("Scene0_Loading");
+	}
+
+	/// <summary>A player's account on the server.</summary>
+	internal User Account(string userId)
+	{
+		lock (Server.Gate) {
+			return Server.World.Find(userId);
+		}
+	}
+
 	public void Dispose()
 	{
 		Server.Stop();
