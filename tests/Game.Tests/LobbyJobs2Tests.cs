@@ -21,21 +21,6 @@ public class LobbyJobs2Tests {
 		Assert.True(game.RunUntil(() => Chips() != "" && GameFixture.Shown<PopupNotice>()));
 	}
 
-	/// <summary>The app starts again: the prefs are read back from a copy of their file and the session comes back by its token.</summary>
-	static void Restart(GameFixture game)
-	{
-		string dir = Environment.GetEnvironmentVariable("GAME_PREFS_DIR"), copy = Path.Combine(dir, "again");
-		Directory.CreateDirectory(copy);
-		File.Copy(Path.Combine(dir, "prefs.dat"), Path.Combine(copy, "prefs.dat"));
-		Environment.SetEnvironmentVariable("GAME_PREFS_DIR", copy);
-		WbcManager.socket.Close();
-		Engine.Reset();
-		Config.USER = null;
-		Config.SETTING = null;
-		SceneManager.LoadSceneAsync("Scene0_Loading");
-		Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && Chips() != ""));
-	}
-
 	/// <summary>The lines Application.OpenURL prints while the clicks run.</summary>
 	static List<string> OpenedUrls(GameFixture game, params string[] clicks)
 	{
@@ -279,18 +264,19 @@ public class LobbyJobs2Tests {
 	}
 
 	[Fact]
-	public void NoticeHiddenForTodayStaysClosedAfterARestart()
+	public void NoticeLinksOpenAndHiddenForTodayTheNoticeStaysClosedAfterARestart()
 	{
 		using (GameFixture game = new GameFixture()) {
 			EnterLobby(game);
 			PopupNotice notice = GameFixture.Live<PopupNotice>();
-			// The server's notice has no link.
-			Assert.Empty(OpenedUrls(game, "PopupNotice.OnClickNotice TextureNotice1"));
+			Assert.Equal(new[] { "OpenURL https://example.com/event", "OpenURL https://example.com/update" },
+				OpenedUrls(game, "PopupNotice.OnClickNotice TextureNotice1", "PopupNotice.OnClickNotice TextureNotice2", "PopupNotice.OnClickNotice TextureNotice3"));
 			Assert.Empty(game.Click("PopupNotice.OnClickDoNotShow"));
 			Assert.True(notice.objCheckBtn.activeSelf);
 			Assert.Empty(game.Click("PopupNotice.ClosePopup"));
 
-			Restart(game);
+			game.Restart();
+			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && Chips() != ""));
 			Assert.True(game.RunUntil(GameFixture.Shown<PopupEvent>));
 			Assert.False(GameFixture.Shown<PopupNotice>());
 		}
@@ -312,7 +298,8 @@ public class LobbyJobs2Tests {
 				"OpenURL https://www.facebook.com/examplegame", "OpenURL http://www.game.example/service"
 			}, OpenedUrls(game, "PopupSettings.OnClickTutorial", "PopupSettings.OnClickContact", "PopupSettings.OnClickCommunity", "PopupSettings.OnClickTermsAndPrivacy"));
 
-			Restart(game);
+			game.Restart();
+			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && Chips() != ""));
 			Assert.Empty(game.Click("PopupSettings.OpenPopup"));
 			Assert.True(Settings.spriteSoundsOff.applyGradient && Settings.spriteVibrateOff.applyGradient && Settings.spriteChatOff.applyGradient && Settings.spriteNotiOff.applyGradient);
 			Assert.False(Settings.spriteSoundsOn.applyGradient);

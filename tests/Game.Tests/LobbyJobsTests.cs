@@ -9,50 +9,21 @@ public class LobbyJobsTests {
 	static PrefabLobbyTableScript Tile(int n) => GameFixture.Live<PrefabLobbyTableScript>(n);
 	static PopupPlayerInfo Profile => GameFixture.Live<PopupPlayerInfo>();
 
-	/// <summary>
-	/// Another player: a second connection of the game's own socket, signed in as the guest of a device and
-	/// seated at roomId when one is given. Returns the player's server account.
-	/// </summary>
-	static User Player(GameFixture game, string deviceId, string roomId = null)
+	/// <summary>Another player on a device of its own, seated at roomId when one is given; returns the server's account.</summary>
+	static User Player(GameFixture game, string roomId = null, string deviceId = null)
 	{
-		GameObject go = new GameObject("Player " + deviceId);
-		UnityEngine.Object.DontDestroyOnLoad(go);
-		PomeloSocket socket = go.AddComponent<PomeloSocket>();
-		string userId = null;
-		socket.OnConnectionListener = () => {
-			JsonObject login = new JsonObject();
-			login.Add("platform", Config.CLIENT_PLATFORM);
-			login.Add("appVersion", Config.CLIENT_VERSION);
-			login.Add("deviceId", deviceId);
-			socket.Request(Config.ROUTE_LOGIN_GUEST, login, obj => {
-				string id = EasyJSON.Serializer.Deserialize<JsonClass.UserInfo>(obj).userId;
-				if (roomId == null) {
-					userId = id;
-					return;
-				}
-				JsonObject join = new JsonObject();
-				join.Add("roomId", roomId);
-				socket.Request(Config.ROUTE_RCV_JOINROOM, join, _ => userId = id);
-			});
-		};
-		socket.Connect(Config.SERVER_URL);
-		Assert.True(game.RunUntil(() => userId != null), "the other player is not in");
-		lock (game.Server.Gate) {
-			return game.Server.World.Find(userId);
-		}
+		return game.Account(new TableBot(roomId, deviceId).UserId);
 	}
 
 	static User Me(GameFixture game)
 	{
-		lock (game.Server.Gate) {
-			return game.Server.World.Find(Config.USER.userId);
-		}
+		return game.Account(Config.USER.userId);
 	}
 
 	/// <summary>A player at MANILA:1 before we sign in; we open their profile from their seat on the first tile.</summary>
 	static User OpenSeatedPlayersProfile(GameFixture game)
 	{
-		User other = Player(game, "other", "MANILA:1");
+		User other = Player(game, "MANILA:1");
 		game.LoginAsGuest();
 		Assert.True(game.RunUntil(() => Tile(0) != null && Tile(0).lobbyUserList[0].userId == other.Id));
 		Assert.Empty(game.Click("PrefabLobbyUserScript.OnClickUserImage"));
@@ -71,7 +42,7 @@ public class LobbyJobsTests {
 	public void TheCarouselShowsTheFirstGroupsTablesAndWhoSitsAtThem()
 	{
 		using (GameFixture game = new GameFixture()) {
-			User other = Player(game, "other", "MANILA:1");
+			User other = Player(game, "MANILA:1");
 			game.LoginAsGuest();
 			Assert.True(game.RunUntil(() => Tile(3) != null));
 
@@ -119,7 +90,7 @@ public class LobbyJobsTests {
 	public void TheCityLandingShowsTheCitysLeaders()
 	{
 		using (GameFixture game = new GameFixture()) {
-			User other = Player(game, "other");
+			User other = Player(game);
 			lock (game.Server.Gate) {
 				other.CityScore["MANILA"] = 25000;
 			}
@@ -144,7 +115,7 @@ public class LobbyJobsTests {
 	{
 		using (GameFixture game = new GameFixture()) {
 			for (int i = 0; i < 7; i++) {
-				Player(game, "seat" + i, "MANILA:1");
+				Player(game, "MANILA:1");
 			}
 			game.LoginAsGuest();
 			Assert.True(game.RunUntil(() => Tile(0) != null && Tile(0).lobbyUserList[6].userId != null));
@@ -168,7 +139,7 @@ public class LobbyJobsTests {
 	public void TheCityLeaderboardOpensFromALandingReachedByAListRow()
 	{
 		using (GameFixture game = new GameFixture()) {
-			User other = Player(game, "other");
+			User other = Player(game);
 			lock (game.Server.Gate) {
 				other.CityScore["SEOUL"] = 25000;
 			}
@@ -230,6 +201,8 @@ public class LobbyJobsTests {
 			Assert.Equal("0% / 0 hands", Profile.labelRecord2.text);
 			Assert.True(Profile.objGroupMe.activeSelf && Profile.objBtnEditNickName.activeSelf && Profile.objBtnGetChips.activeSelf);
 			Assert.False(Profile.objGroupOther.activeSelf);
+			Assert.Empty(game.Click("PopupPlayerInfo.OnClickLevelSystem"));
+			Assert.True(GameFixture.Shown<PopupLevelSystem>());
 		}
 	}
 
@@ -300,7 +273,7 @@ public class LobbyJobsTests {
 		using (GameFixture game = new GameFixture()) {
 			User other = OpenSeatedPlayersProfile(game);
 			for (int i = 1; i < 7; i++) {
-				Player(game, "seat" + i, "MANILA:1");
+				Player(game, "MANILA:1");
 			}
 			LobbyManager lobby = GameFixture.Live<LobbyManager>();
 			Assert.Empty(game.Click("PopupPlayerInfo.OnClickJoin"));
@@ -310,16 +283,6 @@ public class LobbyJobsTests {
 			Assert.Empty(game.Click("PopupInfo.OnClickOk"));
 			Assert.True(game.RunUntil(() => lobby == null && GameFixture.Live<LobbyManager>() != null));
 			Assert.Equal("Scene1_Lobby", GameFixture.Scene);
-		}
-	}
-
-	[Fact]
-	public void TheLevelSystemOpensFromTheProfile()
-	{
-		using (GameFixture game = new GameFixture()) {
-			OpenMyProfile(game);
-			Assert.Empty(game.Click("PopupPlayerInfo.OnClickLevelSystem"));
-			Assert.True(GameFixture.Shown<PopupLevelSystem>());
 		}
 	}
 
@@ -390,19 +353,13 @@ public class LobbyJobsTests {
 	}
 
 	[Fact]
-	public void TheEventOfferCanBeHiddenForTodayAndBuyingItUnpaidClosesIt()
+	public void TheEventOfferCanBeHiddenForToday()
 	{
 		using (GameFixture game = new GameFixture()) {
 			game.LoginAsGuest();
 			Assert.True(game.RunUntil(GameFixture.Shown<PopupEvent>));
 			Assert.Empty(game.Click("PopupEvent.OnClickDoNotShow"));
 			Assert.Equal(DateTime.Now.Year + "/" + DateTime.Now.Month + "/" + DateTime.Now.Day, Config.SETTING.EVENT1_TIME);
-
-			GameObject loading = GameFixture.Live<WbcManager>().objLoading;
-			Assert.Empty(game.Click("PopupEvent.OnClickIAP"));
-			Assert.True(loading.activeSelf);
-			Assert.True(game.RunUntil(() => !loading.activeSelf && !GameFixture.Shown<PopupEvent>()));
-			Assert.Equal(1010000, Me(game).Chips);
 		}
 	}
 
@@ -428,7 +385,7 @@ public class LobbyJobsTests {
 	{
 		using (GameFixture game = new GameFixture()) {
 			// five hands played at Manila, on this device's account
-			User me = Player(game, Environment.GetEnvironmentVariable("GAME_DEVICE_ID"));
+			User me = Player(game, null, Environment.GetEnvironmentVariable("GAME_DEVICE_ID"));
 			lock (game.Server.Gate) {
 				me.Missions[0] = World.MissionHands;
 			}

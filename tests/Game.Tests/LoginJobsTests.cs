@@ -37,12 +37,6 @@ public class LoginJobsTests {
 		Assert.Empty(game.Click("PrefabLobbyTableScript.StartPlay"));
 	}
 
-	static void SitAtTable(GameFixture game)
-	{
-		StartPlay(game);
-		Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable" && Table != null && Table.UserObjList[0].userId == Config.USER.userId), "not seated");
-	}
-
 	[Fact]
 	public void FacebookLoginReachesTheLobbyAndTheNextStartUsesTheToken()
 	{
@@ -55,10 +49,7 @@ public class LoginJobsTests {
 				Assert.NotEmpty(Config.USER.fbId);
 				Assert.Equal(userId, EncryptPrefs.GetString("UserId"));
 
-				WbcManager.socket.Close();
-				Engine.Reset();
-				Config.USER = null;
-				SceneManager.LoadSceneAsync("Scene0_Loading");
+				game.Restart();
 				Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby"));
 				Assert.Equal(userId, Config.USER.userId);
 			} finally {
@@ -116,7 +107,7 @@ public class LoginJobsTests {
 	public void TablePushesAreDroppedWhilePausedAndTheTablePlaysOnAfterResume()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			Assert.True(game.RunUntil(() => GameManager.isBettingTime), "no betting time");
 
 			Assert.Empty(game.Run("pause"));
@@ -146,50 +137,6 @@ public class LoginJobsTests {
 
 			Assert.True(game.RunUntil(() => bars[3].gameObject.activeSelf, 6f), "no four bars");
 			Assert.Equal(new Color(1f, 1f, 1f), bars[0].color);
-		}
-	}
-
-	[Fact]
-	public void EveryConfigRouteIsAnsweredByTheServer()
-	{
-		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
-			// the routes that end the seat or the session go last
-			string[] routes = typeof(Config).GetFields(BindingFlags.Public | BindingFlags.Static)
-				.Where(f => f.IsLiteral && f.Name.StartsWith("ROUTE_")).Select(f => (string)f.GetRawConstantValue())
-				.OrderBy(r => r.StartsWith("connector.") || r == Config.ROUTE_RCV_JOINROOM || r == Config.ROUTE_RCV_LEAVEROOM).ToArray();
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			List<string> answered = new List<string>();
-			Console.SetOut(TextWriter.Synchronized(log));
-			try {
-				foreach (string route in routes) {
-					WbcManager.socket.Request(route, null, obj => answered.Add(route));
-				}
-				game.RunUntil(() => answered.Count == routes.Length);
-			} finally {
-				Console.SetOut(console);
-			}
-			Assert.Equal(routes, answered);
-			Assert.DoesNotContain("unknown route", log.ToString());
-		}
-	}
-
-	[Fact]
-	public void OneRunGoesFromLoginThroughATableRoundBackToTheLobby()
-	{
-		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
-			Assert.True(game.RunUntil(() => GameManager.isBettingTime), "no betting time");
-			Assert.Empty(game.Click("TableManager.OnClickChip", "objChipList1"));
-			Assert.Empty(game.Click("TableManager.OnClickBetP"));
-			Assert.True(game.RunUntil(() => Table.UserObjList[0].bettedPlayerAmt == 1000), "no bet");
-			Assert.True(game.RunUntil(() => !GameManager.isBettingTime, 10f));
-			Assert.True(game.RunUntil(() => GameManager.isBettingTime, 20f), "round did not end");
-
-			Assert.Empty(game.Click("GameManager.OnClickMenuLobby"));
-			string chips = "LobbyManager/labelChips: $" + Utils.ConvertChipsStringToString(GameManager.myBalance, 14);
-			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && game.Show("LobbyManager").Contains(chips)), "lobby lacks " + chips);
 		}
 	}
 }

@@ -5,15 +5,6 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartupTests {
-	// The game is quit and started again on the same device, keeping its prefs.
-	static void Restart()
-	{
-		WbcManager.socket.Close();
-		Engine.Reset();
-		Config.USER = null;
-		SceneManager.LoadSceneAsync("Scene0_Loading");
-	}
-
 	[Fact]
 	public void GuestLoginLoadsTheLobbyData()
 	{
@@ -34,7 +25,7 @@ public class StartupTests {
 			game.LoginAsGuest();
 			string userId = Config.USER.userId;
 
-			Restart();
+			game.Restart();
 			bool popup = false;
 			Assert.True(game.RunUntil(() => {
 				popup |= GameFixture.Shown<PopupLogin>();
@@ -52,7 +43,7 @@ public class StartupTests {
 			game.LoginAsGuest();
 			EncryptPrefs.SetString("AccessToken", "stale");
 
-			Restart();
+			game.Restart();
 			Assert.True(game.RunUntil(GameFixture.Shown<PopupLogin>));
 			Assert.Equal(string.Empty, EncryptPrefs.GetString("UserId"));
 		}
@@ -65,7 +56,7 @@ public class StartupTests {
 			game.LoginAsGuest();
 			GameServer.MinVersion = "9.0.0";
 			try {
-				Restart();
+				game.Restart();
 				Assert.True(game.RunUntil(GameFixture.Shown<PopupInfo>));
 				Assert.Equal("You have to app upgrade.", GameFixture.Live<PopupInfo>().labelMsg.text);
 				Assert.False(GameFixture.Shown<PopupLogin>());

@@ -11,27 +11,6 @@ public class TableJobsTests {
 	static GameManager Game => GameFixture.Live<GameManager>();
 	static PrefabUserScript Seat(int i) => Game.UserObjList[i];
 
-	/// <summary>Guest login to the lobby; returns the first table's room.</summary>
-	static string Lobby(GameFixture game)
-	{
-		game.LoginAsGuest();
-		Assert.True(game.RunUntil(() => GameFixture.Live<PrefabLobbyTableScript>() != null && GameFixture.Live<PrefabLobbyTableScript>().roomId != null));
-		return GameFixture.Live<PrefabLobbyTableScript>().roomId;
-	}
-
-	static void Sit(GameFixture game)
-	{
-		Assert.Empty(game.Click("PrefabLobbyTableScript.StartPlay"));
-		Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable" && Table != null && Seat(0).userId == Config.USER.userId), "not seated");
-	}
-
-	static string SitAtTable(GameFixture game)
-	{
-		string roomId = Lobby(game);
-		Sit(game);
-		return roomId;
-	}
-
 	static TableBot BotJoins(GameFixture game, string roomId)
 	{
 		TableBot bot = new TableBot(roomId);
@@ -80,7 +59,7 @@ public class TableJobsTests {
 	public void TwoPlayersSqueezeTheirSideAndTheResultPaysBothAndFillsTheRoads()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				GameServer.SqueezeSeconds = 10;
 				GameServer.ThirdCardSqueezeSeconds = 0.3;
@@ -162,13 +141,15 @@ public class TableJobsTests {
 	public void EnteringSeatsMeFirstWithTheOthersRotatedAndShowsTheTableAndItsHistory()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = Lobby(game);
+			game.LoginAsGuest();
+			Assert.True(game.RunUntil(() => GameFixture.Live<PrefabLobbyTableScript>() != null && GameFixture.Live<PrefabLobbyTableScript>().roomId != null));
+			string roomId = GameFixture.Live<PrefabLobbyTableScript>().roomId;
 			GameServer.BettingSeconds = 0.3;
 			using (TableBot bot = new TableBot(roomId)) {
 				// the other player sits first and a round goes by
 				Assert.True(game.RunUntil(() => bot.Pushes(Config.EVT_ON_CLEAR).Count > 0, 10f), "no round");
-				Sit(game);
-				Assert.True(game.RunUntil(() => Seat(6).userId == bot.UserId && Table.Scoreboard.labelTotalHands.text == "1"));
+				Assert.Empty(game.Click("PrefabLobbyTableScript.StartPlay"));
+				Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable" && Table != null && Seat(6).userId == bot.UserId && Table.Scoreboard.labelTotalHands.text == "1"));
 				Assert.Equal(Config.USER.nickName, Seat(0).labelNickName.text);
 				Assert.Equal(bot.Nick, Seat(6).labelNickName.text);
 				Assert.All(Enumerable.Range(1, 5), i => Assert.False(Seat(i).gameObject.activeSelf));
@@ -185,7 +166,7 @@ public class TableJobsTests {
 	public void ClearTakesMyBetsOffTheTableAndGivesTheChipsBack()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			Assert.True(game.RunUntil(() => GameManager.isBettingTime, 10f), "no betting time");
 			string balance = Seat(0).userBalance;
 			Assert.Empty(game.Click("TableManager.OnClickChip", "objChipList1"));
@@ -204,7 +185,7 @@ public class TableJobsTests {
 	public void DealMarksMeDealtAndLocksDealAndClearWhileTheOthersStillBet()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				Assert.True(game.RunUntil(() => GameManager.isBettingTime, 10f), "no betting time");
 				bot.Bet("B", "1000");
@@ -228,7 +209,7 @@ public class TableJobsTests {
 		using (GameFixture game = new GameFixture()) {
 			GameServer.BettingSeconds = 1;
 			GameServer.BurnSeconds = 6;
-			SitAtTable(game);
+			game.SitAtTable();
 			// a new shoe: the cut card shows and as many cards as it counts are burned
 			Assert.True(game.RunUntil(() => Table.labelBetMent.text == Localization.Get("Text_Ment_5")), "no burn");
 			string cut = Cards.objBurningCard.GetComponent<UISprite>().spriteName;
@@ -258,7 +239,7 @@ public class TableJobsTests {
 	{
 		using (GameFixture game = new GameFixture()) {
 			GameServer.BettingSeconds = 0.3;
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				bot.Notify(Config.ROUTE_RCV_ONCHAT, "src", bot.UserId, "type", "C", "msg", "good luck");
 				Assert.True(game.RunUntil(() => LogRows().Any(r => r.labelWhiteLog.text == bot.Nick + " : good luck" && r.labelYellowLog.text == bot.Nick + " : ")), "no chat line");
@@ -277,7 +258,7 @@ public class TableJobsTests {
 	{
 		using (GameFixture game = new GameFixture()) {
 			GameServer.BettingSeconds = 0.3;
-			SitAtTable(game);
+			game.SitAtTable();
 			PopupScoreboard board = Table.Scoreboard;
 			Assert.True(game.RunUntil(() => board.labelTotalHands.text == "1", 10f), "no round");
 
@@ -295,7 +276,7 @@ public class TableJobsTests {
 	public void ChatIsCutTo30AndShowsAtMySeatInTheLogAndToTheOthers()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				Assert.Empty(game.Click("GameManager.OnClickChat"));
 				Assert.Empty(game.Run("keyboard 0123456789abcdefghijklmnopqrstuvwxyz"));
@@ -321,7 +302,7 @@ public class TableJobsTests {
 	public void AnEmoticonAndAPresetWordShowAtMySeatForEveryone()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				Assert.Empty(game.Click("GameManager.OnClickEmoticon"));
 				Assert.True(Game.objGroupWordAndEmoticon.activeSelf);
@@ -345,7 +326,7 @@ public class TableJobsTests {
 	public void WithChatOffTheWordsAreGreyAndOnlyEmoticonsShow()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				Assert.Empty(game.Click("GameManager.OnClickMenuOptions"));
 				Assert.Empty(game.Click("PopupSettings.OnClickChatOff"));
@@ -366,7 +347,7 @@ public class TableJobsTests {
 	public void AGiftAndALikeFlyToTheOtherPlayersSeat()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				PrefabUserScript other = Seat(1);
 				other.OnClickGift();
@@ -395,7 +376,7 @@ public class TableJobsTests {
 	public void TheSideMenuOpensAndClosesAndLeavingFreesMySeat()
 	{
 		using (GameFixture game = new GameFixture()) {
-			string roomId = SitAtTable(game);
+			string roomId = game.SitAtTable();
 			using (TableBot bot = BotJoins(game, roomId)) {
 				Assert.Empty(game.Click("GameManager.OnClickMenu"));
 				Assert.True(game.RunUntil(() => Side.spriteDimmed.activeSelf), "menu not open");
@@ -420,7 +401,7 @@ public class TableJobsTests {
 	public void TheMiniGameDealsScoresShowsTheWinnerAndPays()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			MiniGameManager mini = GameFixture.Live<MiniGameManager>();
 			Assert.Empty(game.Click("GameManager.OnClickMiniGame"));
 			Assert.True(game.RunUntil(() => Side.objGroupMiniGame.tweenFactor == 1f));
@@ -451,7 +432,7 @@ public class TableJobsTests {
 	public void ALevelUpShowsItsRewardAtTheTable()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			game.Server.World.Find(Config.USER.userId).Exp = 40; // one hand short of level 2
 			BetAndDeal(game, "TableManager.OnClickBetT");
 			PopupSuccess popup = GameFixture.Live<PopupSuccess>();
@@ -468,7 +449,7 @@ public class TableJobsTests {
 	public void ASeventhWinInARowOpensTheJackpotWinAndTheTableHearsOfIt()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			GameServer.SqueezeSeconds = 0.2;
 			GameServer.ThirdCardSqueezeSeconds = 0.2;
 			PopupJackpotWin popup = GameFixture.Live<PopupJackpotWin>();
@@ -495,7 +476,7 @@ public class TableJobsTests {
 	public void LoggingInElsewhereKicksMeFromTheTableToTheLobby()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			using (new TableBot(null, SystemInfo.deviceUniqueIdentifier)) {
 				PopupInfo info = GameFixture.Live<PopupInfo>();
 				Assert.True(game.RunUntil(() => info.gameObject.activeSelf), "not kicked");
@@ -510,7 +491,7 @@ public class TableJobsTests {
 	public void TheGameInfoAndJackpotInfoPopupsOpenOverTheTable()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			Assert.Empty(game.Click("PopupGameInfo.OpenPopup"));
 			Assert.True(GameFixture.Shown<PopupGameInfo>());
 			Assert.False(Game.Camera3D.enabled);

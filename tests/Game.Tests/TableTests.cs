@@ -5,24 +5,11 @@ public class TableTests {
 	static TableManager Table => GameFixture.Live<TableManager>();
 	static PrefabUserScript Me => GameFixture.Live<GameManager>().UserObjList[0];
 
-	static void SitAtTable(GameFixture game)
-	{
-		game.LoginAsGuest();
-		Assert.True(game.RunUntil(() => GameFixture.Live<PrefabLobbyTableScript>() != null && GameFixture.Live<PrefabLobbyTableScript>().roomId != null));
-		Assert.Empty(game.Click("PrefabLobbyTableScript.StartPlay"));
-		Assert.True(game.RunUntil(() => AtTable() && Me.userId == Config.USER.userId), "not seated");
-	}
-
-	static bool AtTable()
-	{
-		return GameFixture.Scene == "Scene2_GameTable" && Table != null;
-	}
-
 	[Fact]
 	public void ABetGoesOnItsSpotAndRebetPlacesItAgainNextRound()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 			Assert.Empty(game.Click("GameManager.OnClickAutoBet"));
 			Assert.False(GameFixture.Live<GameManager>().objAutoBetCheck.activeSelf);
 			Assert.True(game.RunUntil(() => GameManager.isBettingTime), "no betting time");
@@ -56,7 +43,7 @@ public class TableTests {
 		GameServer.StartChips = 500;
 		try {
 			using (GameFixture game = new GameFixture()) {
-				SitAtTable(game);
+				game.SitAtTable();
 				Assert.True(game.RunUntil(() => GameManager.isBettingTime), "no betting time");
 
 				Assert.Empty(game.Click("TableManager.OnClickChip", "objChipList3"));
@@ -75,7 +62,7 @@ public class TableTests {
 	public void AGiftBoughtInTheShopLandsOnTheSeat()
 	{
 		using (GameFixture game = new GameFixture()) {
-			SitAtTable(game);
+			game.SitAtTable();
 
 			Me.OnClickGift();
 			Assert.True(game.RunUntil(GameFixture.Shown<PopupGiftShop>));
