@@ -283,7 +283,7 @@ public class LobbyJobs2Tests {
 	}
 
 	[Fact]
-	public void SettingsSurviveARestartAndTheLinksOpen()
+	public void SettingsAndTheLanguageSurviveARestartAndTheLinksOpen()
 	{
 		using (GameFixture game = new GameFixture()) {
 			EnterLobby(game);
@@ -300,6 +300,8 @@ public class LobbyJobs2Tests {
 
 			game.Restart();
 			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && Chips() != ""));
+			// the tables' labels come in the chosen language
+			Assert.True(game.RunUntil(() => GameFixture.Live<PrefabLobbyTableScript>() != null && GameFixture.Live<PrefabLobbyTableScript>().labelSqueeze.text == "スクイーズ"));
 			Assert.Empty(game.Click("PopupSettings.OpenPopup"));
 			Assert.True(Settings.spriteSoundsOff.applyGradient && Settings.spriteVibrateOff.applyGradient && Settings.spriteChatOff.applyGradient && Settings.spriteNotiOff.applyGradient);
 			Assert.False(Settings.spriteSoundsOn.applyGradient);
