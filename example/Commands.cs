@@ -14,13 +14,16 @@ public static class Commands
 	public static List<string> Run(string line) {
 		string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return none;
-		float seconds;
+		float seconds, dx, dy;
 		switch (w[0]) {
 		case "click":
 			if (w.Length > 1) return Click(w[1], w.Skip(2).ToArray());
 			break;
 		case "keyboard":
 			return TouchScreenKeyboard.Complete(line.Trim().Substring(8).Trim()) ? none : Say("no keyboard is open");
+		case "drag":
+			if (w.Length == 4 && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx) && float.TryParse(w[3], NumberStyles.Float, CultureInfo.InvariantCulture, out dy)) return Drag(w[1], dx, dy);
+			break;
 		case "show":
 			if (w.Length < 3) return Show(w.Length == 2 ? w[1] : null);
 			break;
@@ -41,7 +44,7 @@ public static class Commands
 			Application.Quit();
 			return none;
 		}
-		return Say("unknown command: " + line.Trim() + " (click <Type>[#n].<Method> [args…], keyboard <text>, show [<Type>[#n]], wait <seconds>, pause, resume, back, quit)");
+		return Say("unknown command: " + line.Trim() + " (click <Type>[#n].<Method> [args…], keyboard <text>, drag <Type>[#n] <dx> <dy>, show [<Type>[#n]], wait <seconds>, pause, resume, back, quit)");
 	}
 
 	// Calls a public method of the n-th live component of a type, as an NGUI button's EventDelegate does.
@@ -62,7 +65,35 @@ public static class Commands
 		return none;
 	}
 
-	// Every active label's text and every active sprite's name that is set, under the object or in the whole scene.
+	// A finger pressed on the component's object, dragged by (dx, dy) over a few frames, then released: the press, drag
+	// start, drag end and release reach the component's On… methods (a lobby tile's DragEnd) as its event trigger calls
+	// them, and the scroll view on, under or above its object moves with the finger, scaled by its customMovement as
+	// NGUI's Custom movement does.
+	public static List<string> Drag(string target, float dx, float dy) {
+		Component c = Find(target);
+		if (c == null) return Say("no live " + target);
+		UIScrollView view = Engine.AllObjects().Where(o => Under(o, c.gameObject) || Under(c.gameObject, o)).OrderBy(o => !Under(o, c.gameObject)).SelectMany(o => o.GetComponents()).OfType<UIScrollView>().FirstOrDefault();
+		if (view == null) return Say(target + " has no scroll view");
+		const int steps = 10;
+		Trigger(c, "OnPress");
+		Trigger(c, "OnDragStart");
+		for (int i = 0; i < steps; i++) {
+			view.MoveRelative(new Vector3(dx / steps * view.customMovement.x, dy / steps * view.customMovement.y, 0f));
+			Engine.RunUntil(() => false, 1f / 60f);
+		}
+		Trigger(c, "OnDragEnd");
+		Trigger(c, "DragEnd");
+		Trigger(c, "OnRelease");
+		return none;
+	}
+
+	static void Trigger(Component c, string method) {
+		MethodInfo m = c.GetType().GetMethod(method, Type.EmptyTypes);
+		if (m != null) m.Invoke(c, null);
+	}
+
+	// Every active label's text and every active sprite's name that is set (with its colour where it is not white),
+	// under the object or in the whole scene.
 	public static List<string> Show(string target = null) {
 		List<string> lines = new List<string>();
 		if (target == null) {
@@ -122,12 +153,16 @@ public static class Commands
 			UILabel label = c as UILabel;
 			UISprite sprite = c as UISprite;
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) lines.Add(path + ": " + label.text.Replace("\n", "\\n"));
-			if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) lines.Add(path + " [" + sprite.spriteName + "]");
+			if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) lines.Add(path + " [" + sprite.spriteName + "]" + Tint(sprite.color));
 		}
 		for (int i = 0; i < go.transform.childCount; i++) {
 			GameObject child = go.transform.GetChild(i).gameObject;
 			Print(child, path + "/" + child.name, lines);
 		}
+	}
+
+	static string Tint(Color c) {
+		return c.r == 1f && c.g == 1f && c.b == 1f && c.a == 1f ? "" : " " + c;
 	}
 
 	static List<string> Say(string line) {

@@ -36,6 +36,30 @@ public static class SceneBuilder
 		{ "PopupChooseTable.tab100K", "Tab3" }, { "PopupChooseTable.tab1M", "Tab4" }, { "PopupChooseTable.tab10M", "Tab5" }
 	};
 
+	// Parts that start hidden: check marks that start unticked, groups and marks that show on cue, a friend row's
+	// paging groups.
+	static readonly string[] hidden = { "objCheckBtn", "objAutoBetCheck", "objGroupWordAndEmoticon", "objGroupChat", "objEmoticon", "spriteDealtCheck", "objBettingInfo_Group", "groupLoadMore", "groupLoadPrev", "miniScoreboard" };
+
+	// Parts inside another part of their owner, by "Owner.field" pattern: the preset words in their group, a seat's
+	// total, chat and emoticon in their groups, the table's mini scoreboard outside its popup (null: a root of the
+	// scene) with its labels and grid, the carousel's tiles in its scroll view, the two pages of the VIP popup.
+	static readonly (string fields, string parent)[] parents = {
+		("GameManager.objWord[12]", "objGroupWordAndEmoticon"), ("PrefabUserScript.labelBettingChips", "objBettingInfo_Group"),
+		("PrefabUserScript.(labelChat.*|spriteChatBox)", "objGroupChat"), ("PrefabUserScript.spriteEmoticon", "objEmoticon"),
+		("PopupScoreboard.miniScoreboard", null), ("LobbyTableManager.gridTable", "scrollViewTable"), ("PopupScoreboard.(labelMini.*|gridMiniScoreboard)", "miniScoreboard"),
+		("PopupVipRewards.(sprite.*Lv|progressVip|label(Vip|Progress).*)", "panelOverview"), ("PopupVipRewards.label(Chart.*|.*Point)", "panelBenefits")
+	};
+
+	// A tab's panelChild is its owner's board of the same name: tabDaily's gridDaily, tab1K's gridTable1K, tabOverview's
+	// panelOverview.
+	static readonly string[] boards = { "grid", "gridTable", "panel" };
+
+	// Placeholder sprite names of art the code only shows and hides: the network bars.
+	static readonly Dictionary<string, string> spriteNames = new Dictionary<string, string> { { "GameManager.spriteNetworkStatueList", "icon_network" } };
+
+	// Labels whose text the scene set through a Localization key: the preset chat words.
+	static readonly Dictionary<string, string> localized = new Dictionary<string, string> { { "GameManager.objWord1", "Text_Word_1" }, { "GameManager.objWord2", "Text_Word_2" } };
+
 	static readonly HashSet<GameObject> templates = new HashSet<GameObject>();
 	static readonly Dictionary<string, (Type owner, Array array)> arrays = new Dictionary<string, (Type, Array)>();
 
@@ -68,7 +92,8 @@ public static class SceneBuilder
 	}
 
 	// Fills each unset public field the game declares. Single fields of the game's scripts come last, so the
-	// owner's own parts (GameManager's seats) are made before the scripts that share them.
+	// owner's own parts (GameManager's seats) are made before the scripts that share them. Then the parts are laid
+	// out as the tables above say.
 	static void Fill(Component owner) {
 		FieldInfo[] fields = owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
 		foreach (FieldInfo f in fields.OrderBy(f => IsScript(f.FieldType))) {
@@ -77,6 +102,29 @@ public static class SceneBuilder
 			if (t.IsArray && IsPart(t.GetElementType())) f.SetValue(owner, MakeArray(owner, f));
 			else if (IsPart(t)) f.SetValue(owner, Part(owner, objectNames.GetValueOrDefault(owner.GetType().Name + "." + f.Name, f.Name), t));
 		}
+		foreach (FieldInfo f in fields) {
+			string key = owner.GetType().Name + "." + f.Name, s;
+			foreach (GameObject go in Objects(f.GetValue(owner))) {
+				foreach ((string fields, string parent) p in parents.Where(p => Regex.IsMatch(key, "^" + p.fields + "$"))) {
+					go.transform.SetParent(p.parent == null ? null : Objects(owner.GetType().GetField(p.parent).GetValue(owner)).First().transform);
+				}
+				if (spriteNames.TryGetValue(key, out s)) go.GetComponent<UISprite>().spriteName = s;
+				if (localized.TryGetValue(key, out s)) go.AddComponent<UILocalize>().key = s;
+			}
+			CommonTabScript tab = f.GetValue(owner) as CommonTabScript;
+			object board = tab == null ? null : boards.Select(b => owner.GetType().GetField(b + f.Name.Substring(3))?.GetValue(owner)).FirstOrDefault(b => b != null);
+			if (board != null) {
+				UnityEngine.Object.Destroy(tab.panelChild);
+				tab.panelChild = Objects(board).First();
+			}
+		}
+	}
+
+	// The objects of a field's value: a part, or each part of an array.
+	static IEnumerable<GameObject> Objects(object value) {
+		if (value is Array) return ((Array)value).Cast<object>().SelectMany(Objects);
+		GameObject go = value as GameObject ?? (value as Component)?.gameObject;
+		return go != null ? new[] { go } : new GameObject[0];
 	}
 
 	static bool IsPart(Type t) {
@@ -103,12 +151,8 @@ public static class SceneBuilder
 		GameObject go = new GameObject(name);
 		if (Hidden(type)) go.SetActive(false);
 		else go.transform.SetParent(owner.transform);
-		// "Do not show again" check marks start unchecked.
-		if (name == "objCheckBtn") go.SetActive(false);
-		// The tournament result shows one of its panels.
-		if (owner is PopupTournamentResult && name.StartsWith("objGroup")) go.SetActive(false);
-		// The table's word and emoticon group, and a seat's chat bubble, emoticon and dealt mark, show on cue.
-		if (name == "objGroupWordAndEmoticon" || name == "objGroupChat" || name == "objEmoticon" || name == "spriteDealtCheck") go.SetActive(false);
+		// Besides the hidden parts, the tournament result shows one of its panels.
+		if (hidden.Contains(name) || owner is PopupTournamentResult && name.StartsWith("objGroup")) go.SetActive(false);
 		if (type == typeof(GameObject)) return go;
 		Component c = Add(go, type);
 		UIProgressBar bar = c as UIProgressBar;

@@ -26,9 +26,16 @@ public class UIGrid : UIWidgetContainer
 
 public class UIScrollView : MonoBehaviour
 {
-	public Vector2 customMovement;
+	public Vector2 customMovement = new Vector2(1f, 0f);
 
 	public void ResetPosition() {
+	}
+
+	// Moves the panel and shifts its clip the other way, so what it clips stays put on screen.
+	public void MoveRelative(Vector3 relative) {
+		transform.localPosition += relative;
+		UIPanel panel = GetComponent<UIPanel>();
+		panel.clipOffset = new Vector2(panel.clipOffset.x - relative.x, panel.clipOffset.y - relative.y);
 	}
 }
 

@@ -1,9 +1,11 @@
-// Stands in for NGUI's Localization: texts from Localization.csv beside the game's assembly, one column a language.
+// Stands in for NGUI's Localization (texts from Localization.csv beside the game's assembly, one column a language)
+// and UILocalize.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using UnityEngine;
 
 public static class Localization
 {
@@ -11,13 +13,18 @@ public static class Localization
 	static string[] languages;
 	static int column;
 
-	// Picks the column of that header name; an unknown name keeps the current one.
+	// Picks the column of that header name and sends OnLocalize to the active scripts, as NGUI's UIRoot.Broadcast
+	// does; an unknown name keeps the current one.
 	public static string language {
 		get { Load(); return languages[column]; }
 		set {
 			Load();
 			int i = Array.IndexOf(languages, value);
-			if (i >= 0) column = i;
+			if (i < 0) return;
+			column = i;
+			foreach (MonoBehaviour b in Engine.behaviours.ToArray()) {
+				if (b.live) b.Send("OnLocalize");
+			}
 		}
 	}
 
@@ -75,5 +82,19 @@ public static class Localization
 			rows.Add(row);
 		}
 		return rows;
+	}
+}
+
+// Sets its label's text from its key when enabled, and again when the language changes.
+public class UILocalize : MonoBehaviour
+{
+	public string key;
+
+	void OnEnable() {
+		OnLocalize();
+	}
+
+	void OnLocalize() {
+		GetComponent<UILabel>().text = Localization.Get(key);
 	}
 }
