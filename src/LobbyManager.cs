@@ -61,10 +61,7 @@ public class LobbyManager : MonoBehaviour {
 			}
 		});
 
-		WbcManager.socket.Request(Config.ROUTE_GET_TOURNAMENTS, null, (obj) => {
-			Debug.Log("ROUTE_GET_TOURNAMENTS " + obj);
-			PopupTournaments.InputTournamentInfo(Serializer.Deserialize<JsonClass.TournamentInfo[]>(obj));
-		});
+		GetTournaments();
 	}
 
 	void Update() {
@@ -90,6 +87,16 @@ public class LobbyManager : MonoBehaviour {
 				}
 				grid.Reposition();
 			}
+		});
+	}
+
+	/// <summary>
+	/// The tournaments with this player's round-2 entries.
+	/// </summary>
+	public void GetTournaments() {
+		WbcManager.socket.Request(Config.ROUTE_GET_TOURNAMENTS, null, (obj) => {
+			Debug.Log("ROUTE_GET_TOURNAMENTS " + obj);
+			PopupTournaments.InputTournamentInfo(Serializer.Deserialize<JsonClass.TournamentInfo[]>(obj));
 		});
 	}
 

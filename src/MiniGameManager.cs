@@ -321,6 +321,11 @@ public class MiniGameManager : MonoBehaviour {
 
 			baccaratInfo = Serializer.Deserialize<JsonClass.BaccaratInfo>(obj);
 			GameManager.myBalance = baccaratInfo.chips;
+			// a refused deal (no bet, or more than the balance) deals nothing
+			if(!baccaratInfo.result) {
+				SetButton(true);
+				return;
+			}
 
 			for(int i=0; i<baccaratInfo.pCards.Length; i++) {
 				string card = baccaratInfo.pCards[i];

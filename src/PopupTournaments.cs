@@ -354,6 +354,15 @@ public class PopupTournaments : MonoBehaviour
 
         SetRings(currentRingStep);
         labelRingCount.text = currentRingCnt + string.Empty;
+
+        objGroupRound1.SetActive(true);
+        if (tournamentInfo[tournamentIdx].round2BuyIn != null)
+        {
+            objGroupRound2.SetActive(true);
+            objRound2Box.SetActive(true);
+            objRound2Btn.SetActive(true);
+            labelRound2Btn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[tournamentIdx].round2BuyIn, 3);
+        }
     }
 
     public void GetLeadersInfo(string cityName)
@@ -510,6 +519,8 @@ public class PopupTournaments : MonoBehaviour
 
                     PopupTournamentResult.OpenPopup(Serializer.Deserialize<JsonClass.TournamentResult>(tournamentResult));
                     comm.WbcManager.LobbyManager.RefreshLobbyInfo(true, null);
+                    // a top 3 in round 1 opens round 2
+                    comm.WbcManager.LobbyManager.GetTournaments();
                 });
 
                 comm.WbcManager.LobbyManager.RefreshLobbyInfo(true, null);

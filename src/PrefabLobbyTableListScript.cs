@@ -126,7 +126,6 @@ public class PrefabLobbyTableListScript : MonoBehaviour {
 			if (rcv.TryGetValue("result", out result)) {
 				
 				if ((bool)result) {
-					Config.PREV_PLAYING_TABLE = cityNo;
 					UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Scene2_GameTable");
 				} else {
 					this.LobbyManager.WbcManager.CloseLoading();

@@ -124,7 +124,6 @@ public class PrefabLobbyTableScript : MonoBehaviour {
 			if (rcv.TryGetValue("result", out result)) {
 
 				if ((bool)result) {
-					Config.PREV_PLAYING_TABLE = System.Array.FindIndex(Config.GROUP_LIST, g => g.city.Equals(city)) + string.Empty;
 					UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Scene2_GameTable");
 				} else {
 					this.LobbyManager.WbcManager.CloseLoading();

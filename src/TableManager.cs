@@ -63,6 +63,8 @@ public class TableManager : MonoBehaviour {
 		city = tableInfo.city;
 
 		if (city != null) {
+			// every join ends here, so the lobby comes back on this table's group
+			Config.PREV_PLAYING_TABLE = Array.FindIndex(Config.GROUP_LIST, g => g.city.Equals(city)) + string.Empty;
 			labelCity.text = city.ToUpper().Replace("_", " ");
 			labelStake.text = tableInfo.stake;
 			labelMinMax.text = "$" + Utils.ConvertChipsStringToString(tableInfo.min, 3) + " - $" + Utils.ConvertChipsStringToString(tableInfo.max, 3);
@@ -481,6 +483,10 @@ public class TableManager : MonoBehaviour {
 			SetMarker(null, markerBUser);
 		if (markerBUser == user)
 			SetMarker(markerPUser, null);
+	}
+
+	public void OnClickJackpotInfo() {
+		GameManager.WbcManager.PopupJackpotInfo.OpenPopup(city);
 	}
 
 	public void SetJackpot(string city, string point) {

@@ -105,6 +105,16 @@ public class WbcManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The back key asks first: exit in the lobby, leave at the table.
+	/// </summary>
+	void Update()
+	{
+		if (Input.GetKeyDown(KeyCode.Escape)) {
+			PopupExit.OpenPopup(SceneManager.GetActiveScene().name.Equals("Scene2_GameTable"));
+		}
+	}
+
+	/// <summary>
 	/// SoundsManager gets its AudioSource in its own Start, so the sound waits one frame.
 	/// </summary>
 	private IEnumerator InitSound()

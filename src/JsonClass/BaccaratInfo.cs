@@ -2,6 +2,7 @@ namespace JsonClass
 {
 	public class BaccaratInfo
 	{
+		public bool result;
 		public string[] pCards;
 		public string[] bCards;
 		public string winner;

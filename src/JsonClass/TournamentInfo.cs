@@ -7,5 +7,7 @@ namespace JsonClass
 		public string name;
 		public string[] buyInList;
 		public List<string[]> roundInfoList;
+		// the player's round-2 buy-in once placed in round 1, else null
+		public string round2BuyIn;
 	}
 }

@@ -119,7 +119,6 @@ namespace Server {
 				case Routes.GET_GROUPLIST: return w.Groups();
 				case Routes.GET_NOTICE: return w.Notice();
 				case Routes.GET_VIPRECORD: return w.VipRecords();
-				case Routes.GET_TOURNAMENTS: return w.Tournaments();
 			}
 			User u = s.User;
 			if (u == null)
@@ -147,10 +146,14 @@ namespace Server {
 				case Routes.GET_LEADERS: return w.Leaders();
 				case Routes.GET_CITYLEADERS: return w.CityLeaders(u, req);
 				case Routes.GET_JACKPOTINFO: return w.JackpotInfo(req);
+				case Routes.GET_TOURNAMENTS: return w.Tournaments(u);
 				case Routes.GET_TOURNAMENTLEADERS: return w.TournamentLeaders(req);
 				case Routes.RCV_TOURNAMENTBUYIN: return w.TournamentBuyIn(u, req);
 				case Routes.RCV_MINIGAME: return w.MiniGame(u, req);
-				case Routes.RCV_JOINROOM: return w.JoinRoom(u, req);
+				case Routes.RCV_JOINROOM:
+					if (u.Session != s)
+						w.Attach(s, u);
+					return w.JoinRoom(u, req);
 				case Routes.RCV_LEAVEROOM:
 					if (room != null)
 						room.Leave(u);

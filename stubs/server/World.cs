@@ -205,12 +205,14 @@ namespace Server {
 			u.FbId = (100000000000L + fbTokens.Count).ToString();
 		}
 
-		/// <summary>A second login of the same user sends the old connection EVT_ON_KICK 700 and frees its seat.</summary>
-		void Attach(Session s, User u)
+		/// <summary>
+		/// A second login of the same user sends the old connection EVT_ON_KICK 700 and frees its seat; the old
+		/// connection keeps the user for the lobby, and its next join takes the user back the same way.
+		/// </summary>
+		internal void Attach(Session s, User u)
 		{
 			if (u.Session != null && u.Session != s) {
 				u.Session.Push(Routes.EVT_ON_KICK, new { errorCode = 700 });
-				u.Session.User = null;
 				if (u.Room != null)
 					u.Room.Leave(u);
 			}
@@ -222,12 +224,12 @@ namespace Server {
 		public void Detach(Session s)
 		{
 			User u = s.User;
-			if (u == null)
+			s.User = null;
+			if (u == null || u.Session != s)
 				return;
 			if (u.Room != null)
 				u.Room.Leave(u);
 			u.Session = null;
-			s.User = null;
 		}
 
 		/// <summary>The first login of a day pays the next attendance reward; a missed day restarts the week.</summary>
@@ -735,12 +737,14 @@ namespace Server {
 			return Stakes[t] * 100 * perRing[grade - 1];
 		}
 
-		public object Tournaments()
+		/// <summary>Each tournament with the user's round-2 buy-in once qualified, else null.</summary>
+		public object Tournaments(User u)
 		{
 			return TournamentNames.Select((name, t) => new {
 				name,
 				buyInList = new[] { 1, 3, 5, 7 }.Select(r => BuyIn(t, r).ToString()),
-				roundInfoList = new[] { 1, 2 }.Select(round => new[] { 1, 2, 3 }.Select(g => Prize(t, round, g).ToString()))
+				roundInfoList = new[] { 1, 2 }.Select(round => new[] { 1, 2, 3 }.Select(g => Prize(t, round, g).ToString())),
+				round2BuyIn = u.Qualified.ContainsKey(name) ? BuyIn(t, u.Qualified[name]).ToString() : null
 			});
 		}
 

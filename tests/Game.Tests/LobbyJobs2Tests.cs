@@ -108,25 +108,16 @@ public class LobbyJobs2Tests {
 
 			Assert.Empty(game.Click("PopupLeaderboard.OnClickTabAllTime"));
 			Assert.Equal(2, board.gridWorldLeaders.transform.childCount);
+			Assert.Contains(game.Show("PopupLeaderboard"), l => l.Contains("/gridWorldLeaders/") && l.EndsWith(": " + Config.USER.nickName));
 			Assert.Empty(game.Click("PopupLeaderboard.OnClickTabPopularity"));
+			// one board a tab
+			List<string> shown = game.Show("PopupLeaderboard");
+			Assert.Contains(shown, l => l.Contains("/gridPopularity/") && l.EndsWith(": " + Config.USER.nickName));
+			Assert.DoesNotContain(shown, l => l.Contains("/gridWorldLeaders/"));
 			PrefabLeaderboardScript row = board.gridPopularity.transform.GetChild(0).GetComponent<PrefabLeaderboardScript>();
 			Assert.Equal(Config.USER.nickName, row.labelUserName.text);
 			Assert.Equal("1", row.labelScore.text);
 			Assert.Equal("icon_medal_01", row.spriteRankerGrade.spriteName);
-		}
-	}
-
-	[Fact]
-	public void JackpotInfoShowsTheCitysPot()
-	{
-		using (GameFixture game = new GameFixture()) {
-			EnterLobby(game);
-			PopupJackpotInfo info = GameFixture.Live<PopupJackpotInfo>();
-			Assert.Empty(game.Click("PopupJackpotInfo.OpenPopup", "LAS_VEGAS"));
-			Assert.True(game.RunUntil(() => info.labelPoint.text != ""));
-			Assert.Equal("LAS VEGAS", info.labelTitle.text);
-			Assert.Equal("$100,000,000", info.labelPoint.text);
-			Assert.Equal(0, info.gridLeaders.transform.childCount);
 		}
 	}
 
@@ -199,6 +190,10 @@ public class LobbyJobs2Tests {
 			Assert.True(game.RunUntil(() => !row.spriteSend.GetComponent<BoxCollider2D>().enabled));
 			Assert.Contains("\"category\":1", friend.Request(Config.ROUTE_GET_MESSAGE));
 
+			// the row opens the friend's profile
+			Assert.Empty(game.Click("PrefabFriendsScript.OnClickLeaderboardItem"));
+			Assert.True(game.RunUntil(() => GameFixture.Shown<PopupPlayerInfo>() && game.Show("PopupPlayerInfo").Any(l => l.EndsWith("labelUserName: " + friend.Nick))), "no profile");
+
 			Assert.Empty(game.Click("PrefabFriendsScript.OnClickJoin"));
 			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable" && GameFixture.Live<TableManager>() != null));
 			Assert.True(game.RunUntil(() => GameFixture.Live<TableManager>().labelCity.text == "SEOUL"));
@@ -248,6 +243,43 @@ public class LobbyJobs2Tests {
 			Assert.True(GameFixture.Shown<PopupTournamentLeaderboard>());
 			Assert.Equal("HIGH ROLLER", board.labelCityName.text);
 			Assert.Equal(won ? 1 : 0, board.gridTournamentLeaderboard.transform.childCount);
+		}
+	}
+
+	[Fact]
+	public void ARound1TopThreeOffersRound2AndItsBuyIn()
+	{
+		using (GameFixture game = new GameFixture()) {
+			EnterLobby(game);
+			Server.GameServer.TournamentStepSeconds = 0.05;
+			PopupTournamentResult result = GameFixture.Live<PopupTournamentResult>();
+			// one ring of the first tournament's round 1, until a top 3
+			for (int i = 0; i < 40 && !result.objGroupWinRound1.activeSelf; i++) {
+				Assert.Empty(game.Click("PopupTournaments.OpenPopup", "0"));
+				Assert.True(game.RunUntil(() => !GameFixture.Live<WbcManager>().objLoading.activeSelf));
+				Assert.True(Tournaments.objGroupRound1.activeSelf);
+				Assert.False(Tournaments.objRound2Btn.activeSelf);
+				Assert.Empty(game.Click("PopupTournaments.OnClickRound1BuyIn"));
+				Assert.True(game.RunUntil(GameFixture.Shown<PopupTournamentResult>), "no result");
+				Assert.Empty(game.Click("PopupTournamentResult.ClosePopup"));
+				Assert.True(game.RunUntil(() => !GameFixture.Shown<PopupTournamentResult>()));
+			}
+			Assert.True(result.objGroupWinRound1.activeSelf, "never placed");
+			// the lobby reads the tournaments again after a result
+			game.Run("wait 0.5");
+
+			Assert.Empty(game.Click("PopupTournaments.OpenPopup", "0"));
+			Assert.True(Tournaments.objGroupRound2.activeSelf && Tournaments.objRound2Box.activeSelf && Tournaments.objRound2Btn.activeSelf);
+			Assert.Equal("$10K", Tournaments.labelRound2Btn.text);
+			Assert.Empty(game.Click("PopupTournaments.OnClickRound2BuyIn"));
+			Assert.True(game.RunUntil(GameFixture.Shown<PopupTournamentWaiting>), "no round 2");
+			Assert.True(game.RunUntil(GameFixture.Shown<PopupTournamentResult>), "no round-2 result");
+			// round 2 is played once
+			Assert.Empty(game.Click("PopupTournamentResult.ClosePopup"));
+			Assert.True(game.RunUntil(() => !GameFixture.Shown<PopupTournamentResult>()));
+			game.Run("wait 0.5");
+			Assert.Empty(game.Click("PopupTournaments.OpenPopup", "0"));
+			Assert.False(Tournaments.objRound2Btn.activeSelf);
 		}
 	}
 
@@ -397,12 +429,20 @@ public class LobbyJobs2Tests {
 	}
 
 	[Fact]
-	public void ExitYesQuitsTheApp()
+	public void TheBackKeyLeavesTheTableAndThenQuitsTheApp()
 	{
 		using (GameFixture game = new GameFixture()) {
-			EnterLobby(game);
+			game.SitAtTable();
+			Assert.Empty(game.Run("back"));
+			Assert.True(game.RunUntil(GameFixture.Shown<PopupExit>), "no leave popup");
+			Assert.True(GameFixture.Live<PopupExit>().objLeaveLabel.activeSelf);
+			Assert.False(GameFixture.Live<PopupExit>().objExitLabel.activeSelf);
+			Assert.Empty(game.Click("PopupExit.OnClickYes"));
+			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && GameFixture.Live<LobbyManager>() != null), "still at the table");
+
+			Assert.Empty(game.Run("back"));
+			Assert.True(game.RunUntil(GameFixture.Shown<PopupExit>), "no exit popup");
 			PopupExit exit = GameFixture.Live<PopupExit>();
-			Assert.Empty(game.Click("PopupExit.OpenPopup", "false"));
 			Assert.True(exit.objExitLabel.activeSelf);
 			Assert.False(exit.objLeaveLabel.activeSelf);
 

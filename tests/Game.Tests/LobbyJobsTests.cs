@@ -77,9 +77,9 @@ public class LobbyJobsTests {
 			Assert.True(game.RunUntil(() => GameFixture.Shown<PopupCityLanding>() && !GameFixture.Live<WbcManager>().objLoading.activeSelf));
 			Assert.Empty(game.Click("PopupCityLanding.OnClickPlayNow"));
 			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable"));
-			Assert.Equal("1", Config.PREV_PLAYING_TABLE);
 
 			game.Run("wait 1");
+			Assert.Equal("1", Config.PREV_PLAYING_TABLE);
 			Assert.Empty(game.Click("GameManager.OnClickMenuLobby"));
 			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && Tile(0) != null && Tile(0).roomId != null));
 			Assert.Equal("SEOUL", Tile(0).labelCity.text);
@@ -255,15 +255,26 @@ public class LobbyJobsTests {
 	}
 
 	[Fact]
-	public void JoinOnAProfileSeatsMeAtThatPlayersTable()
+	public void JoinOnAProfileSeatsMeAtThatPlayersTableAndTheLobbyComesBackOnItsGroup()
 	{
 		using (GameFixture game = new GameFixture()) {
-			User other = OpenSeatedPlayersProfile(game);
+			User other = Player(game, "SEOUL:1");
+			game.LoginAsGuest();
+			Assert.Empty(game.Click("PopupPlayerInfo.OpenPopup", other.Id));
+			Assert.True(game.RunUntil(() => Profile.currentUser != null && Profile.currentUser.userId == other.Id));
 			Assert.Empty(game.Click("PopupPlayerInfo.OnClickJoin"));
-			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable"));
+			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable" && GameFixture.Live<TableManager>() != null));
+			Assert.True(game.RunUntil(() => GameFixture.Live<TableManager>().labelCity.text == "SEOUL"));
 			lock (game.Server.Gate) {
 				Assert.Same(other.Room, Me(game).Room);
 			}
+
+			Assert.Empty(game.Click("GameManager.OnClickMenuLobby"));
+			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && Tile(0) != null), "no lobby tables");
+			Assert.Equal("SEOUL", Tile(0).city);
+			game.RunUntil(() => false, 1f);
+			Assert.False(GameFixture.Shown<PopupNotice>());
+			Assert.False(GameFixture.Shown<PopupDailyBonus>());
 		}
 	}
 
@@ -298,8 +309,9 @@ public class LobbyJobsTests {
 			Assert.Equal(new[] { "BRONZE", "99", "$1,010,000" }, new[] { vip.labelVipLevel.text, vip.labelVipPointsToReach.text, vip.labelVipBalance.text });
 			Assert.Equal("vip_silver", vip.spriteNextLv.spriteName);
 			Assert.Empty(game.Click("PopupVipRewards.OnClickTabBenefits"));
-			Assert.True(vip.tabBenefits.panelChild.activeSelf);
-			Assert.Equal("x 3", vip.labelChartTitanium1.text);
+			string[] shown = game.Show("PopupVipRewards").ToArray();
+			Assert.Contains(shown, l => l.EndsWith("panelBenefits/labelChartTitanium1: x 3"));
+			Assert.DoesNotContain(shown, l => l.Contains("labelVipLevel"));
 		}
 	}
 

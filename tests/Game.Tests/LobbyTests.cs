@@ -20,8 +20,7 @@ public class LobbyTests {
 
 			// Dragged to just short of the third tile (cells are 200 wide).
 			Transform panel = carousel.scrollViewTable.transform;
-			panel.localPosition = new Vector3(-330f, 0f, 0f);
-			Assert.Empty(game.Click("LobbyTableManager.EvtDragEnd"));
+			Assert.Empty(game.Run("drag PrefabLobbyTableScript -330 0"));
 			Assert.True(game.RunUntil(() => !panel.GetComponent<SpringPanel>().enabled));
 			Assert.Equal(2, carousel.currentTableIdx);
 			Assert.Equal(-400f, panel.localPosition.x);
@@ -39,10 +38,10 @@ public class LobbyTests {
 			Assert.Empty(game.Click("PrefabLobbyTableScript#1.OnClickPlay"));
 			Assert.Empty(game.Click("PopupCityLanding.OnClickPlayNow"));
 			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable"));
-			Assert.Equal("0", Config.PREV_PLAYING_TABLE);
 
 			// Leave once the table has registered its events (that clears pending requests).
 			game.Run("wait 1");
+			Assert.Equal("0", Config.PREV_PLAYING_TABLE);
 			Assert.Empty(game.Click("GameManager.OnClickMenuLobby"));
 			Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && GameFixture.Live<PrefabLobbyTableScript>(1) != null));
 			game.RunUntil(() => false, 1f);

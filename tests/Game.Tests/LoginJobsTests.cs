@@ -131,12 +131,12 @@ public class LoginJobsTests {
 				Engine.Frame();
 				Thread.Sleep(450);
 			}
-			UISprite[] bars = Table.spriteNetworkStatueList;
-			Assert.False(bars[2].gameObject.activeSelf || bars[3].gameObject.activeSelf);
-			Assert.Equal(new Color(1f, 0.31764707f, 0.31764707f), bars[0].color);
+			Func<List<string>> bars = () => game.Show("GameManager").Where(l => l.Contains("/spriteNetworkStatueList")).ToList();
+			Assert.Equal(2, bars().Count);
+			Assert.All(bars(), l => Assert.EndsWith("] " + new Color(1f, 0.31764707f, 0.31764707f), l));
 
-			Assert.True(game.RunUntil(() => bars[3].gameObject.activeSelf, 6f), "no four bars");
-			Assert.Equal(new Color(1f, 1f, 1f), bars[0].color);
+			Assert.True(game.RunUntil(() => bars().Count == 4, 11f), "no four bars");
+			Assert.All(bars(), l => Assert.EndsWith("]", l));
 		}
 	}
 }

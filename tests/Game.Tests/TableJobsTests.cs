@@ -75,24 +75,21 @@ public class TableJobsTests {
 				Assert.Empty(game.Click("GameManager.OnClickDeal"));
 				bot.Bet("EN", "0");
 
-				// my turn on the Player cards: peel P1 by dragging (the finger moves the card's scroll panel), tap P2 to
-				// turn it, then peel it sideways
+				// my turn on the Player cards: peel P1 up by dragging (the card's scroll panel follows half the finger),
+				// tap P2 to turn it, then peel it sideways
 				PrefabTableCardScript p1 = Card("P1"), p2 = Card("P2");
 				Assert.True(game.RunUntil(() => p1.isMeSqueeze && p1.IsInvoking("SendUncover"), 5f), "not my squeeze");
-				p1.OnPress();
-				p1.OnDragStart();
-				p1.panel2.clipOffset = new Vector2(0f, -60f);
+				Assert.Empty(game.Run("drag PrefabTableCardScript#0 0 120"));
 				Assert.True(game.RunUntil(() => Has(bot, Config.EVT_ON_UNCOVER, "P1", "progress", "60")), "no peel relayed");
-				p1.panel2.clipOffset = new Vector2(0f, -114f);
+				Assert.Empty(game.Run("drag PrefabTableCardScript#0 0 120"));
 				Assert.True(game.RunUntil(() => Has(bot, Config.EVT_ON_UNCOVERFINISH, "P1")), "P1 not finished");
-				p1.OnRelease();
+				string score = "labelPlayerScore: " + Rules.HandValue(new[] { p1.spriteCard.spriteName });
+				Assert.True(game.RunUntil(() => game.Show("TableManager").Any(l => l.EndsWith(score)), 2f), "P1 not open");
 				p2.OnPress();
 				p2.OnClick();
 				Assert.True(game.RunUntil(() => Has(bot, Config.EVT_ON_ROTATE, "P2", "rotate", "True")), "no turn relayed");
 				Assert.True(game.RunUntil(() => p2.IsInvoking("SendUncover")));
-				p2.OnPress();
-				p2.OnDragStart();
-				p2.panel2.clipOffset = new Vector2(-80f, 0f);
+				Assert.Empty(game.Run("drag PrefabTableCardScript#1 170 0"));
 				Assert.True(game.RunUntil(() => Has(bot, Config.EVT_ON_UNCOVERFINISH, "P")), "Player side not finished");
 
 				// the bot's turn on the Banker cards, seen as relays
@@ -172,12 +169,13 @@ public class TableJobsTests {
 			Assert.Empty(game.Click("TableManager.OnClickChip", "objChipList1"));
 			Assert.Empty(game.Click("TableManager.OnClickBetB"));
 			Assert.True(game.RunUntil(() => Seat(0).bettedBankerAmt == 1000 && Seat(0).userBalance != balance));
+			Assert.Contains(game.Show("PrefabUserScript"), l => l.EndsWith("labelBettingChips: $ 1,000"));
 
 			Assert.Empty(game.Click("GameManager.OnClickClear"));
 			Assert.True(game.RunUntil(() => !Seat(0).isBetting && Seat(0).userBalance == balance), "not cleared");
 			Assert.Equal(0UL, Seat(0).bettedBankerAmt);
 			Assert.Equal(string.Empty, Table.labelSpotList[1].text);
-			Assert.False(Seat(0).objBettingInfo_Group.activeSelf);
+			Assert.DoesNotContain(game.Show("PrefabUserScript"), l => l.Contains("labelBettingChips"));
 		}
 	}
 
@@ -262,6 +260,12 @@ public class TableJobsTests {
 			PopupScoreboard board = Table.Scoreboard;
 			Assert.True(game.RunUntil(() => board.labelTotalHands.text == "1", 10f), "no round");
 
+			// the next betting time shows the round on the mini scoreboard, outside the popup
+			Assert.True(game.RunUntil(() => GameManager.isBettingTime && board.gridMiniScoreboard.transform.childCount == 1, 10f), "no mini scoreboard");
+			string[] mini = game.Show().Where(l => l.StartsWith("miniScoreboard/")).ToArray();
+			Assert.Contains(mini, l => l.StartsWith("miniScoreboard/gridMiniScoreboard/") && l.Contains(" [Scoreboard_"));
+			Assert.Contains(mini, l => l.StartsWith("miniScoreboard/labelMini") && l.EndsWith(": 1"));
+
 			Assert.Empty(game.Click("GameManager.OnClickScoreboard"));
 			Assert.True(board.gameObject.activeInHierarchy);
 			Assert.False(Game.Camera3D.enabled);
@@ -314,10 +318,10 @@ public class TableJobsTests {
 				Assert.True(game.RunUntil(() => Side.objGroupEmoticon.tweenFactor == 0f), "panel still open");
 
 				// a preset word is chat from my seat
-				Game.objWord1.GetComponent<UILabel>().text = "Nice hand!";
+				string word = Localization.Get("Text_Word_1");
 				Assert.Empty(game.Click("PopupEmoticon.OnClickChat", "objWord1"));
-				Assert.True(game.RunUntil(() => Seat(0).objGroupChat.activeSelf && Seat(0).labelChat.text == "Nice hand!"), "no word");
-				Assert.Equal(Config.USER.userId, Heard(game, bot, Config.EVT_ON_CHAT, "msg", "Nice hand!")["src"]);
+				Assert.True(game.RunUntil(() => game.Show("PrefabUserScript").Any(l => l.EndsWith("objGroupChat/labelChat: " + word))), "no word");
+				Assert.Equal(Config.USER.userId, Heard(game, bot, Config.EVT_ON_CHAT, "msg", word)["src"]);
 			}
 		}
 	}
@@ -407,6 +411,12 @@ public class TableJobsTests {
 			Assert.True(game.RunUntil(() => Side.objGroupMiniGame.tweenFactor == 1f));
 			long balance = long.Parse(GameManager.myBalance);
 
+			// a deal with no bet is refused, and the buttons come back
+			Assert.Empty(game.Click("MiniGameManager.OnClickDeal"));
+			Assert.False(mini.objBtnDeal.GetComponent<BoxCollider2D>().enabled);
+			Assert.True(game.RunUntil(() => mini.objBtnDeal.GetComponent<BoxCollider2D>().enabled && mini.objBtnPlayer.GetComponent<BoxCollider2D>().enabled), "the mini game stays dead");
+			Assert.Equal(balance.ToString(), GameManager.myBalance);
+
 			mini.objChipList[1].OnClickChip();
 			Assert.Empty(game.Click("MiniGameManager.OnClickPlayer"));
 			Assert.Equal("$1K", mini.labelWager.text);
@@ -482,7 +492,15 @@ public class TableJobsTests {
 				Assert.True(game.RunUntil(() => info.gameObject.activeSelf), "not kicked");
 				Assert.Equal(Localization.Get("Translation_1"), info.labelMsg.text);
 				Assert.Empty(game.Click("PopupInfo.OnClickOk"));
-				Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby"), "still at the table");
+				Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene1_Lobby" && GameFixture.Live<LobbyManager>() != null), "still at the table");
+
+				// the lobby reads me and its tables, and seats me again
+				LobbyManager lobby = GameFixture.Live<LobbyManager>();
+				Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(lobby.labelUserName.text) && GameFixture.Live<PrefabLobbyTableScript>() != null), "no working lobby");
+				Assert.Equal(game.Account(Config.USER.userId).Nick, lobby.labelUserName.text);
+				Assert.Equal("$" + Utils.ConvertChipsStringToString(game.Account(Config.USER.userId).Chips.ToString(), 14), lobby.labelChips.text);
+				Assert.Empty(game.Click("PrefabLobbyTableScript.StartPlay"));
+				Assert.True(game.RunUntil(() => GameFixture.Scene == "Scene2_GameTable" && GameFixture.Live<GameManager>() != null && GameFixture.Live<GameManager>().UserObjList[0].userId == Config.USER.userId), "not seated again");
 			}
 		}
 	}
@@ -498,10 +516,12 @@ public class TableJobsTests {
 			Assert.Empty(game.Click("PopupGameInfo.ClosePopup"));
 			Assert.True(game.RunUntil(() => !GameFixture.Shown<PopupGameInfo>() && Game.Camera3D.enabled));
 
-			Assert.Empty(game.Click("PopupJackpotInfo.OpenPopup", "LAS_VEGAS"));
+			Assert.True(game.RunUntil(() => Table.labelJackpot.text != ""), "no jackpot on the table");
+			Assert.Empty(game.Click("TableManager.OnClickJackpotInfo"));
 			PopupJackpotInfo info = GameFixture.Live<PopupJackpotInfo>();
-			Assert.Equal("LAS VEGAS", info.labelTitle.text);
-			Assert.True(game.RunUntil(() => info.labelPoint.text == "$100,000,000"), "no jackpot point");
+			Assert.True(GameFixture.Shown<PopupJackpotInfo>());
+			Assert.Equal("MANILA", info.labelTitle.text);
+			Assert.True(game.RunUntil(() => info.labelPoint.text == Table.labelJackpot.text), "no jackpot point");
 		}
 	}
 }

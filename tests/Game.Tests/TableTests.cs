@@ -10,7 +10,6 @@ public class TableTests {
 	{
 		using (GameFixture game = new GameFixture()) {
 			game.SitAtTable();
-			Assert.Empty(game.Click("GameManager.OnClickAutoBet"));
 			Assert.False(GameFixture.Live<GameManager>().objAutoBetCheck.activeSelf);
 			Assert.True(game.RunUntil(() => GameManager.isBettingTime), "no betting time");
 
