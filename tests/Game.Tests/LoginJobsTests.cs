@@ -30,13 +30,6 @@ public class LoginJobsTests {
 		return new Uri(Config.SERVER_URL).Port;
 	}
 
-	static void StartPlay(GameFixture game)
-	{
-		game.LoginAsGuest();
-		Assert.True(game.RunUntil(() => GameFixture.Live<PrefabLobbyTableScript>() != null && GameFixture.Live<PrefabLobbyTableScript>().roomId != null));
-		Assert.Empty(game.Click("PrefabLobbyTableScript.StartPlay"));
-	}
-
 	[Fact]
 	public void FacebookLoginReachesTheLobbyAndTheNextStartUsesTheToken()
 	{
@@ -124,10 +117,10 @@ public class LoginJobsTests {
 	public void PingTimeShowsAsNetworkBars()
 	{
 		using (GameFixture game = new GameFixture()) {
-			StartPlay(game);
+			game.SitAtTable();
 
 			// a slow link: each reply is handled half a second after the frame that asked
-			for (int i = 0; i < 40 && (Table == null || Table.spriteNetworkStatueList[2].gameObject.activeSelf); i++) {
+			for (int i = 0; i < 40 && Table.spriteNetworkStatueList[2].gameObject.activeSelf; i++) {
 				Engine.Frame();
 				Thread.Sleep(450);
 			}
