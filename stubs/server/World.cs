@@ -406,11 +406,11 @@ namespace Server {
 				mailId = m.Id,
 				category = m.Category,
 				userInfo = new {
-					userId = m.From == null ? null : m.From.Id,
-					fbId = m.From == null ? null : m.From.FbId,
-					nickName = m.From == null ? "" : m.From.Nick,
-					level = m.From == null ? 0 : m.From.Level,
-					msg = m.Msg,
+					userId = m.From.Id,
+					fbId = m.From.FbId,
+					nickName = m.From.Nick,
+					level = m.From.Level,
+					msg = "",
 					amt = m.Amt.ToString(),
 					bonusRate = MailRate(m, u) == 1m ? "-1" : Text(MailRate(m, u)),
 					totalAmt = ((long)(m.Amt * MailRate(m, u))).ToString()
