@@ -382,11 +382,11 @@ public class PomeloSocket : MonoBehaviour {
 
     private void OnClosed(WebSocket ws, UInt16 code, string message) {
         Debug.Log("PomeloSocket OnClosed ");
-        webSocket.OnOpen -= OnOpen;
-        webSocket.OnMessage -= OnMessageReceived;
-        webSocket.OnBinary -= OnBinaryReceived;
-        webSocket.OnClosed -= OnClosed;
-        webSocket.OnError -= OnError;
+        ws.OnOpen -= OnOpen;
+        ws.OnMessage -= OnMessageReceived;
+        ws.OnBinary -= OnBinaryReceived;
+        ws.OnClosed -= OnClosed;
+        ws.OnError -= OnError;
 
         // A close during a connect attempt does not start another reconnect.
         if (!isConnecting) {
@@ -396,11 +396,11 @@ public class PomeloSocket : MonoBehaviour {
 
     private void OnError(WebSocket ws, Exception ex) {
         Debug.Log("PomeloSocket OnError ");
-        webSocket.OnOpen -= OnOpen;
-        webSocket.OnMessage -= OnMessageReceived;
-        webSocket.OnBinary -= OnBinaryReceived;
-        webSocket.OnClosed -= OnClosed;
-        webSocket.OnError -= OnError;
+        ws.OnOpen -= OnOpen;
+        ws.OnMessage -= OnMessageReceived;
+        ws.OnBinary -= OnBinaryReceived;
+        ws.OnClosed -= OnClosed;
+        ws.OnError -= OnError;
 
         // Clearing the flag first means an error always reaches the close handling, even in the
         // middle of a connect.

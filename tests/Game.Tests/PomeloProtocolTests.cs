@@ -1,4 +1,6 @@
+using System;
 using System.Text;
+using BestHTTP.WebSocket;
 using Pomelo.Websocket;
 using SimpleJson;
 using Xunit;
@@ -76,6 +78,18 @@ public class PomeloProtocolTests {
 
 		Assert.Equal("onChat", protocol.decode(Bytes("{}", 0x07, 0, 5)).route);
 		Assert.Null(protocol.decode(Bytes("{}", 0x07, 0, 6)));
+	}
+
+	[Fact]
+	public void ANewHeartbeatOrNoneAskedForDoesNotTimeOut()
+	{
+		bool timedOut = false;
+		foreach (int interval in new[] { 10, 0 }) {
+			HeartBeatService beat = new HeartBeatService(interval, new WebSocket(new Uri("ws://127.0.0.1:9")), () => timedOut = true);
+			beat.sendHeartBeat();
+			beat.stop();
+		}
+		Assert.False(timedOut);
 	}
 
 	[Fact]

@@ -32,6 +32,7 @@ public class HeartBeatService
 			this.interval = interval * 1000;
 			this.timeout = (interval * 2) * 1000;
 			this.websocket = websocket;
+			this.lastPongDate = DateTime.Now;
 			this.start();
 			// The callback runs on a thread-pool thread. With interval 0 it fires once immediately
 			// and then never again.
@@ -80,9 +81,9 @@ public class HeartBeatService
 
         public void sendHeartBeat()
 		{
-		    // More than timeout ms without a received packet closes the socket, stops the timer
-		    // and reports the timeout.
-		    if ((DateTime.Now - lastPongDate).TotalMilliseconds > timeout)
+		    // More than timeout ms without a received packet (or since the start) closes the socket,
+		    // stops the timer and reports the timeout. A server that asks for no heartbeat never times out.
+		    if (timeout > 0 && (DateTime.Now - lastPongDate).TotalMilliseconds > timeout)
 		    {
                 websocket.Close();
                 this.stop();
