@@ -376,7 +376,7 @@ public class GameManager : MonoBehaviour {
 
                 JsonObject jsonObj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
-                if (jsonObj.TryGetValue("idx", out index)) { }
+                if (!jsonObj.TryGetValue("idx", out index)) { index = string.Empty; }
 
                 GameObject.Find ("SoundsManager").GetComponent<SoundsManager> ().PlayAudioRaiseMax ();
 
@@ -434,8 +434,6 @@ public class GameManager : MonoBehaviour {
 
                 // SET MARKER 
                 TableManager.SetMarker(playerUncoverUser, bankerUncoverUser);
-
-                SoundsManager.PlayAudioChip();
             });
 
         //BET復活（所有者がP or Bのとき）
@@ -476,7 +474,7 @@ public class GameManager : MonoBehaviour {
 
                 JsonObject jsonObj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
-                if (jsonObj.TryGetValue("isAni", out isAni)) { }
+                if (!jsonObj.TryGetValue("isAni", out isAni)) { isAni = false; }
                 
                 // move cards to table center
                 CardManager.CollectCards();
@@ -714,7 +712,7 @@ public class GameManager : MonoBehaviour {
                 JsonObject jsonObj = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
                 if (jsonObj.TryGetValue("where", out where)) { }
-                if (jsonObj.TryGetValue("isAni", out isAni)) { }
+                if (!jsonObj.TryGetValue("isAni", out isAni)) { isAni = false; }
 
                 // Only these four values reset the timers, and they reset every seat, including
                 // empty ones.

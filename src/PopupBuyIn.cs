@@ -48,6 +48,7 @@ public class PopupBuyIn : MonoBehaviour {
 		labelBalance.text = Localization.Get("Translation_8");
 		labelBalance.text = labelBalance.text+"$"+Utils.ConvertChipsStringToString(Config.USER.chips,14);
 		// Setting the value to 0 can fire OnChangeSlider. audioLock makes that first call silent.
+		audioLock = true;
 		slider.value=0;
 		SetBuyIn(0);
 	}
@@ -97,14 +98,14 @@ public class PopupBuyIn : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Amount = buyinMin + step * ((buyinMax - buyinMin) / 100), using integer division. For
-	/// example, min 1000 and max 21000 give a gap of 200, so step 50 gives 11000.
+	/// Amount = buyinMin + step * (buyinMax - buyinMin) / 100, using integer division. For
+	/// example, min 1000 and max 21000 give a gap of 20000, so step 50 gives 11000 and step 100 the max.
 	/// </summary>
 	public void SetBuyIn(int step) {
 		Debug.Log("step "+step);
 		currentStep = step;
-		ulong gap = (Utils.ConvertChipsStringToUlong(stakeInfo.buyinMax)-Utils.ConvertChipsStringToUlong(stakeInfo.buyinMin))/100;
-		buyInChips = (Utils.ConvertChipsStringToUlong(stakeInfo.buyinMin) + (gap*(ulong)step)).ToString();
+		ulong gap = Utils.ConvertChipsStringToUlong(stakeInfo.buyinMax)-Utils.ConvertChipsStringToUlong(stakeInfo.buyinMin);
+		buyInChips = (Utils.ConvertChipsStringToUlong(stakeInfo.buyinMin) + (gap*(ulong)step/100)).ToString();
 		labelBuyIn.text = "$"+Utils.ConvertChipsStringToString(buyInChips,14);
 
 		// When the user's chips cannot cover the amount, the bar turns red and the buy-in button

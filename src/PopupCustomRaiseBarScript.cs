@@ -97,7 +97,7 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
     #region custom raisebar
     /// <summary>
     /// Amounts arrive as chip strings. For example, min 100, max 1000 and step 100 give
-    /// (1000-100)/100 = 9 steps.
+    /// (1000-100)/100 + 1 = 10 steps: 100 to 900, then all in.
     /// </summary>
     public void SetRaiseBar(string raiseStep, string minRaiseChips, string maxRaiseChips){
         stepValue = Utils.ConvertChipsStringToUlong(raiseStep);
@@ -117,7 +117,7 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
             }
             else
             {
-                sliderCustomRaise.numberOfSteps = tmp;
+                sliderCustomRaise.numberOfSteps = tmp + 1;
             }
         }
         else
@@ -145,7 +145,7 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
         }
         else
         {
-            // For example, value 0.5 with 9 steps gives index 4, so the amount is min + 4*step.
+            // For example, value 4/9 with 10 steps gives index 4, so the amount is min + 4*step.
             valueInt = (int)(sliderCustomRaise.value * sliderCustomRaise.numberOfSteps);
             currentRaiseBarChips = ((ulong)(minValue+(stepValue * Convert.ToUInt64(valueInt)))).ToString();
             labelRaiseBar.text = "$" + Utils.ConvertChipsStringToString(currentRaiseBarChips, 5);

@@ -149,6 +149,7 @@ public class PopupScoreboard : MonoBehaviour {
 		CancelInvoke ("RotateNotice");
 		if (this.gameObject.activeSelf) {
 			GetComponent<TweenScale> ().SetOnFinished (delegate {
+				CancelInvoke ("RotateNotice");
 				this.gameObject.SetActive (false);
 			});
 			GetComponent<TweenScale> ().PlayReverse ();
@@ -497,14 +498,14 @@ public class PopupScoreboard : MonoBehaviour {
 	public void SetNotice(){
 		noticeCnt = 0;
 
-		// Each open sends a new request, and every reply with notices adds another repeating
-		// invoke until CloseScoreboard cancels them.
+		// Each open sends a new request, and every reply with notices that finds the popup open
+		// adds another repeating invoke until CloseScoreboard cancels them.
 		WbcManager.socket.Request(Config.ROUTE_GET_NOTICE, null, (string obj) =>
 			{
 				Debug.Log("ROUTE_GET_NOTICE "+obj);
 
 				commonInfo = EasyJSON.Serializer.Deserialize<JsonClass.CommonInfo>(obj);
-				if (commonInfo.noticeList != null && commonInfo.noticeList.Length > 0) {
+				if (this.gameObject.activeSelf && commonInfo.noticeList != null && commonInfo.noticeList.Length > 0) {
 					// Starts at once and repeats every 3 seconds; the first call advances the
 					// index, so the first image shown is notice 1 when there are several.
 					InvokeRepeating ("RotateNotice", 0f, 3f);
@@ -744,9 +745,6 @@ public class ScoreBoard{
 			if (leftColumn_1.Count == 0) {
 				leftColumn_1.Add (score);
 			} else {
-				// Ties never change columns or add to one, but lastWinner still becomes "T", so
-				// the next non-tie result always starts a new column even if it repeats the
-				// earlier winner.
 				if (!score.winner.Equals (lastWinner) && !score.winner.Equals("T")) {
 					// Shifts columns right by one; the oldest column falls off after leftColumn_5.
 					leftColumn_5 = (ArrayList) leftColumn_4.Clone ();
@@ -763,11 +761,15 @@ public class ScoreBoard{
 					}
 				}
 			}
-			lastWinner = score.winner;
+			// A tie changes no column: it keeps the last winner and adds no mark, so player, tie,
+			// player stays one column.
+			if (!score.winner.Equals ("T")) {
+				lastWinner = score.winner;
 
-			assignSmallRoad (leftColumn_1, leftColumn_2, leftColumn_3, leftColumn_4, leftColumn_5, smallRoad);
-			assignBigEyeBoy (leftColumn_1, leftColumn_2, leftColumn_3, leftColumn_4, leftColumn_5, bigEyeBoy);
-			assignCockroachPig (leftColumn_1, leftColumn_2, leftColumn_3, leftColumn_4, leftColumn_5, cockroachPig);
+				assignSmallRoad (leftColumn_1, leftColumn_2, leftColumn_3, leftColumn_4, leftColumn_5, smallRoad);
+				assignBigEyeBoy (leftColumn_1, leftColumn_2, leftColumn_3, leftColumn_4, leftColumn_5, bigEyeBoy);
+				assignCockroachPig (leftColumn_1, leftColumn_2, leftColumn_3, leftColumn_4, leftColumn_5, cockroachPig);
+			}
 		}
 	}
 

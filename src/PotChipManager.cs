@@ -87,6 +87,11 @@ public class PotChipManager : MonoBehaviour {
             
             for (int j = 0; j < potList[i].Length; j++)
             {
+                // A winner who left the table before the payout has no seat to deal to.
+                if (GetUserObject(potList[i][j].userId) == null)
+                {
+                    continue;
+                }
                 List<GameObject> potChipTempList = new List<GameObject>();
                 // The stagger restarts for each winner, so every winner in the same pot starts at
                 // the same delay.
@@ -99,8 +104,7 @@ public class PotChipManager : MonoBehaviour {
                     potChipTempList[k].GetComponent<PrefabTablePotWinnerChipScript>().userId = potList[i][j].userId;
                     if (potList[i][j].isMainPot)
                     {
-                        // The target is the winner's seat position. If no seat holds that userId,
-                        // GetUserObject returns null and this line throws.
+                        // The target is the winner's seat position.
                         potChipTempList[k].GetComponent<PrefabTablePotWinnerChipScript>().SetChips(k, dealingTime, chipDelay
                             , GetUserObject(potList[i][j].userId).gameObject.transform.localPosition.x
                             ,GetUserObject(potList[i][j].userId).gameObject.transform.localPosition.y);

@@ -208,9 +208,10 @@ public class PrefabTableCardScript : MonoBehaviour {
 			if(!isUncovered) {
 				SoundsManager.PlayAudioUncover();
 			}
+			// Cleared first, so that the peel below does not send the finish a second time.
+			isMeSqueeze = false;
 			UncoverCard(0);
 			isUncovered = true;
-			isMeSqueeze = false;
 			SetRotateMark();
 			objEmpty.GetComponent<BoxCollider2D>().enabled = isMeSqueeze;
 			objCard.GetComponent<BoxCollider2D>().enabled = isMeSqueeze;

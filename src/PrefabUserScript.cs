@@ -419,10 +419,10 @@ public class PrefabUserScript : MonoBehaviour
             {
                 for (int i = 0; i < playingCards.Count; i++)
                 {
-                    playingCards[i].Replace("c", string.Empty);
-                    playingCards[i].Replace("h", string.Empty);
-                    playingCards[i].Replace("s", string.Empty);
-                    playingCards[i].Replace("d", string.Empty);
+                    playingCards[i] = playingCards[i].Replace("c", string.Empty);
+                    playingCards[i] = playingCards[i].Replace("h", string.Empty);
+                    playingCards[i] = playingCards[i].Replace("s", string.Empty);
+                    playingCards[i] = playingCards[i].Replace("d", string.Empty);
                 }
             }
 

@@ -229,6 +229,14 @@ public class TableJobsTests {
 
 			// clear: the cards go back and the scores go
 			Assert.True(game.RunUntil(() => Dealt(Cards.objPlayerCardList).Length == 0 && Table.labelPlayerScore.text == string.Empty, 5f), "not cleared");
+
+			// a clear that does not say whether to animate still takes the seats' bets off
+			Assert.True(game.RunUntil(() => GameManager.isBettingTime, 10f), "no betting time");
+			Assert.Empty(game.Click("TableManager.OnClickChip", "objChipList1"));
+			Assert.Empty(game.Click("TableManager.OnClickBetB"));
+			Assert.True(game.RunUntil(() => Seat(0).bettedBankerAmt == 1000));
+			game.Account(Config.USER.userId).Session.Push(Config.EVT_ON_CLEAR, new { });
+			Assert.True(game.RunUntil(() => Seat(0).bettedBankerAmt == 0, 1f), "seats not cleared");
 		}
 	}
 
@@ -249,6 +257,13 @@ public class TableJobsTests {
 				Assert.True(game.RunUntil(() => Side.objGroupLog.tweenFactor == 0f), "log still open");
 			}
 		}
+	}
+
+	static ScoreBoard Roads(params string[] winners)
+	{
+		ScoreBoard roads = new ScoreBoard();
+		roads.insertScore(new System.Collections.ArrayList(winners.Select(w => new ScoreResult(w, false, false, 0, 0)).ToArray()));
+		return roads;
 	}
 
 	[Fact]
@@ -273,6 +288,13 @@ public class TableJobsTests {
 			board.CloseScoreboard();
 			Assert.True(game.RunUntil(() => !board.gameObject.activeSelf), "still open");
 			Assert.True(Game.Camera3D.enabled);
+
+			// a tie between two player wins leaves them one column in the three roads drawn from the big road
+			ScoreBoard roads = Roads("B", "P", "B", "B", "P", "T", "P"), same = Roads("B", "P", "B", "B", "P", "P");
+			Assert.Equal(same.getBigEyeBoy(), roads.getBigEyeBoy());
+			Assert.Equal(same.getSmallRoad(), roads.getSmallRoad());
+			Assert.Equal(same.getCockroachPig(), roads.getCockroachPig());
+			Assert.Equal(same.predictScore(new ScoreResult("P", false, false, 0, 0)), roads.predictScore(new ScoreResult("P", false, false, 0, 0)));
 		}
 	}
 
