@@ -32,9 +32,9 @@ public class PopupPromoCode : MonoBehaviour
 			string enteredText = keyboard.text.Trim();
 			if(enteredText != string.Empty)
 			{
-				// The label keeps the untrimmed text; the placeholder set on open counts as
+				// The label keeps the trimmed text; the placeholder set on open counts as
 				// non-empty.
-				labelCode.text = keyboard.text;
+				labelCode.text = enteredText;
 				keyboard = null;
 			}
 		}
@@ -64,9 +64,8 @@ public class PopupPromoCode : MonoBehaviour
 
 	public void OnClickPromoConfirm()
 	{
-		// The placeholder text passes this check, so confirming without typing sends the
-		// placeholder as the code.
-		if(!labelCode.text.Equals(string.Empty))
+		// The placeholder set on open is no code, so confirming without typing sends nothing.
+		if(!labelCode.text.Equals(string.Empty) && !labelCode.text.Equals(Localization.Get("Translation_13")))
 		{
 			comm.WbcManager.OpenLoading();
 			CheckPromoCode(labelCode.text, true);

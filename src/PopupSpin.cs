@@ -31,6 +31,7 @@ public class PopupSpin : MonoBehaviour
 	public PopupSuccess PopupSuccess;
 	float positionX;
 	float positionY;
+	bool isOpened;
 
     System.DateTime pauseTime;
 
@@ -66,6 +67,7 @@ public class PopupSpin : MonoBehaviour
 		GetComponent<TweenPosition>().PlayForward();
 		objSpinBtn.GetComponent<BoxCollider2D>().enabled = true;
 		objOpenSpinBtn.GetComponent<BoxCollider2D>().enabled = false;
+		isOpened = true;
 
         Tapjoy.TrackEvent("ViewCount", "Popup", "PopupSpin", null, 0);
 	}
@@ -73,6 +75,7 @@ public class PopupSpin : MonoBehaviour
 	public void ClosePopup()
 	{
 		objSpinLabel.SetActive(false);
+		isOpened = false;
 
 		GetComponent<TweenPosition>().SetOnFinished(delegate {
 			tweenRotSpinBg.ResetToBeginning();
@@ -172,7 +175,8 @@ public class PopupSpin : MonoBehaviour
 
 		if (spinTotalSecond.Equals(0))
 		{
-			SetOpenSpinBtn(true);
+			if (!isOpened)
+				SetOpenSpinBtn(true);
 		}
 		else
 		{

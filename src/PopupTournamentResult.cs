@@ -45,6 +45,15 @@ public class PopupTournamentResult : MonoBehaviour
         comm = GetComponent<CommonPopupScript>();
         comm.OpenPopup();
 
+        // A reused popup starts from both titles shown and every panel hidden.
+        labelTitleWin.gameObject.SetActive(true);
+        labelTitleLose.gameObject.SetActive(true);
+        objGroupLaurel.SetActive(false);
+        objGroupWinRound1.SetActive(false);
+        objGroupWinRound2.SetActive(false);
+        objGroupLose.SetActive(false);
+        objGroupMedal.SetActive(false);
+
         if (tournamentResult.isMedal)
         {
             labelTitleLose.gameObject.SetActive(false);

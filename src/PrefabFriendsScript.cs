@@ -83,6 +83,8 @@ public class PrefabFriendsScript : MonoBehaviour {
 				// "NEW YORK"; the whole string is kept as the room id.
 				string[] strArray = friendItem.location.Split(':');
 				currentLocation = friendItem.location;
+				spriteJoin.GetComponent<UISprite>().color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 255 / 255f);
+				spriteJoin.GetComponent<BoxCollider2D>().enabled = true;
 				labelUserLocation.text = strArray[0].ToUpper().Replace("_", " ");
 				objOnlineBox.SetActive(true);
 			}

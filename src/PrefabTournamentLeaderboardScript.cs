@@ -48,6 +48,8 @@ public class PrefabTournamentLeaderboardScript : MonoBehaviour
         this.userId = userId;
         this.fbId = fbId;
         
+        this.objRanker.SetActive(true);
+        this.objNonRanker.SetActive(false);
         if (grade == 0)
         {
             this.spriteRankerGrade.spriteName = "icon_medal_01";
@@ -70,8 +72,8 @@ public class PrefabTournamentLeaderboardScript : MonoBehaviour
         }
         else if (grade == -1)
         {
-            // Only the non-ranker branches toggle these objects. A grade from 0 to 4 leaves
-            // objRanker and objNonRanker in whatever state the prefab or an earlier call set.
+            // Only the non-ranker branches swap these objects; a grade from 0 to 4 keeps the
+            // ranker shown above.
             this.objRanker.SetActive(false);
             this.objNonRanker.SetActive(true);
             this.labelNonRankerGrade.text = "-";

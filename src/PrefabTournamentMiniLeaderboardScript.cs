@@ -94,8 +94,9 @@ public class PrefabTournamentMiniLeaderboardScript : MonoBehaviour
         this.labelUserName.text = userName;
         this.labelScore.text = Utils.ConvertChipsStringToString(score, 12);
         
-        // A null fbId keeps the current texture, so a recycled row can show the previous user's
-        // picture.
+        // A null fbId keeps the default picture, so a recycled row never shows the previous
+        // user's picture.
+        this.textureUserImage.mainTexture = this.PopupPlayerInfo.defaultImage;
         if (fbId != null)
         {
             StartCoroutine(Utils.SetFacebookImage(fbId, textureUserImage));

@@ -274,6 +274,9 @@ public class LobbyJobs2Tests {
 			Assert.Empty(game.Click("PopupTournaments.OnClickRound2BuyIn"));
 			Assert.True(game.RunUntil(GameFixture.Shown<PopupTournamentWaiting>), "no round 2");
 			Assert.True(game.RunUntil(GameFixture.Shown<PopupTournamentResult>), "no round-2 result");
+			// the reused result popup drops round 1's panel
+			Assert.False(result.objGroupWinRound1.activeSelf);
+			Assert.True(result.objGroupWinRound2.activeSelf != result.objGroupLose.activeSelf);
 			// round 2 is played once
 			Assert.Empty(game.Click("PopupTournamentResult.ClosePopup"));
 			Assert.True(game.RunUntil(() => !GameFixture.Shown<PopupTournamentResult>()));
@@ -375,8 +378,7 @@ public class LobbyJobs2Tests {
 			Assert.Empty(game.Click("PopupSettings.OpenPopup"));
 			Assert.Empty(game.Click("PopupSettings.OnClickPromoCode"));
 			Assert.Empty(game.Click("PopupPromoCode.OnClickPromoConfirm"));
-			Assert.True(game.RunUntil(() => promo.objGroupOutput.activeSelf));
-			Assert.Equal("This promo code is not valid.", promo.labelOutput.text);
+			Assert.False(game.RunUntil(() => promo.objGroupOutput.activeSelf, 1f), "the placeholder was sent");
 
 			// Typed in twice: the second time in other letters.
 			foreach (string code in new[] { "WELCOME", "welcome" }) {
