@@ -165,8 +165,19 @@ public class PopupCityLanding : MonoBehaviour
                 gridMiniLeaders.Reposition();
             }
         }
+        else
+        {
+            // No leaders: the card is emptied and the subtitle shows "0", so nothing of the last
+            // city stays.
+            objRanker.SetActive(false);
+            objNonRanker.SetActive(false);
+            labelUserName.text = string.Empty;
+            labelUserLevel.text = string.Empty;
+            labelScore.text = string.Empty;
+            Utils.SetLevelSystem(0, spriteEdge, objEdgeStar1, objEdgeStar2, objEdgeStar3);
+            ringBonusMaxCnt = "0";
+        }
 
-        // With no leaders the subtitle keeps the last value held, starting at "0".
         labelSubTitle.text = Localization.Get("Popup_City_Leaderboard_SubTitle").Replace("%n", ringBonusMaxCnt);
     }
 
@@ -181,7 +192,7 @@ public class PopupCityLanding : MonoBehaviour
         PrefabLobbyTableListScript = obj2;
 
         // Underscores become spaces for display, so "LAS_VEGAS" shows as "LAS VEGAS".
-        labelTitle.text = city.Replace("%n", city.Replace("_", " ")).ToUpper();
+        labelTitle.text = city.Replace("_", " ").ToUpper();
         // The sprite name drops underscores and lowercases the city, so "LAS_VEGAS" gives
         // "ring_lasvegas_big".
         spriteRing.spriteName = "ring_" + city.Replace("_", string.Empty).ToLower() + "_big";

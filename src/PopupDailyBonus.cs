@@ -38,6 +38,7 @@ public class PopupDailyBonus : MonoBehaviour
         {
             labelDailyBonusList[i].text = Utils.ConvertChipsStringToString(Config.USER.attendance.reward[i].ToString(),2);
             spriteDailyBonusList[i].transform.localScale = new Vector3(1f, 1f, 1f);
+            spriteDailyBonusList[i].GetComponent<UISpriteAnimation>().enabled = false;
 
             // lastNo tracks the latest claimed day; the animation marks that day, or day 0 when
             // nothing is claimed.

@@ -98,8 +98,8 @@ public class PopupDailyMission : MonoBehaviour
             object amt = string.Empty;
 
             JsonObject jsonObject = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(objResult);
-            if (jsonObject.TryGetValue("result", out result)) { }
-            if (jsonObject.TryGetValue("amt", out amt)) { }
+            if (!jsonObject.TryGetValue("result", out result)) { result = false; }
+            if (!jsonObject.TryGetValue("amt", out amt)) { amt = string.Empty; }
 
             string testMethod = string.Empty;
 

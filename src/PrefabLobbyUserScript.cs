@@ -15,8 +15,8 @@ public class PrefabLobbyUserScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// The isLoaded flag keeps the avatar download to one start per object, and nothing loads
-		// when userInfo or its fbId is missing.
+		// The isLoaded flag keeps the avatar download to one start per user set (InitUserInfo clears
+		// it), and nothing loads when userInfo or its fbId is missing.
 		if(userInfo != null && userInfo.fbId != null && isLoaded == false) {
 			isLoaded = true;
 			StartCoroutine(Utils.SetFacebookImage(userInfo.fbId, textureUserImage));
@@ -53,5 +53,6 @@ public class PrefabLobbyUserScript : MonoBehaviour {
 		// The default image shows until the Facebook image arrives.
 		textureUserImage.mainTexture = PopupPlayerInfo.defaultImage;
 		spriteEdge.gameObject.SetActive(false);
+		Start();
 	}
 }

@@ -37,6 +37,7 @@ public class SlotTestScript : MonoBehaviour {
 
 	public void OnClickStart(){
 		isSpin = true;
+		isBreak = false;
 		Invoke ("BreakSpin", 4.0f);
 	}
 

@@ -107,6 +107,18 @@ public class LobbyJobsTests {
 			PrefabMiniLeaderboardScript top = landing.gridMiniLeaders.transform.GetChild(0).GetComponent<PrefabMiniLeaderboardScript>();
 			Assert.Equal(new[] { other.Nick, "+25,000", "icon_medal_01" }, new[] { top.labelUserName.text, top.labelScore.text, top.spriteRankerGrade.spriteName });
 			Assert.Equal("The top 5 players win the city ring", landing.labelSubTitle.text);
+
+			// then Las Vegas, where nobody has won yet: its name spaced, nothing left of Manila
+			PopupChooseTable chooser = GameFixture.Live<PopupChooseTable>();
+			Assert.Empty(game.Click("PopupChooseTable.OpenPopup"));
+			Assert.Empty(game.Click("PopupChooseTable.OnClickTab", "Tab4"));
+			Assert.True(game.RunUntil(() => chooser.gridTable1M.transform.childCount == 4));
+			chooser.gridTable1M.transform.GetChild(0).GetComponent<PrefabLobbyTableListScript>().OnClickPlay();
+			Assert.True(game.RunUntil(() => landing.leaderboardInfo == null && !GameFixture.Live<WbcManager>().objLoading.activeSelf));
+			Assert.Equal("LAS VEGAS", landing.labelTitle.text);
+			Assert.Equal("The top 0 players win the city ring", landing.labelSubTitle.text);
+			Assert.Equal("", landing.labelUserName.text);
+			Assert.False(landing.objNonRanker.activeSelf);
 		}
 	}
 
