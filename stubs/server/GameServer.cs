@@ -51,7 +51,12 @@ namespace Server {
 		public void Stop()
 		{
 			Stopping.Cancel();
-			listener.Close();
+			try {
+				listener.Close();
+			}
+			catch (ObjectDisposedException) {
+				// on Linux, closing may still write to a websocket's connection that is already gone
+			}
 		}
 
 		async Task Accept()
