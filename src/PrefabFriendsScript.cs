@@ -92,6 +92,9 @@ public class PrefabFriendsScript : MonoBehaviour {
 			if(!friendItem.canSendChips){
 				spriteSend.GetComponent<UISprite>().color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 77 / 255f);
 				spriteSend.GetComponent<BoxCollider2D>().enabled = false;
+			} else {
+				spriteSend.GetComponent<UISprite>().color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 255 / 255f);
+				spriteSend.GetComponent<BoxCollider2D>().enabled = true;
 			}
 		}
 
