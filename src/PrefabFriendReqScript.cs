@@ -69,14 +69,14 @@ public class PrefabFriendReqScript : MonoBehaviour {
 
             data = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
-            // A reply with no "result" key leaves isSuccess null, which counts as a failure. The
-            // cast below throws if "result" is not a bool.
-            if (data.TryGetValue("result", out isSuccess))
+            // isSuccess keeps its initial false when the reply has no "result" key. The cast below
+            // throws if "result" is not a bool.
+            if (!data.TryGetValue("result", out isSuccess))
             {
-                
+                isSuccess = false;
             }
             
-            if (isSuccess != null && (bool)isSuccess)
+            if ((bool)isSuccess)
             {
                 Debug.Log("ignore success");
                 NGUITools.Destroy(this.gameObject);
@@ -106,12 +106,12 @@ public class PrefabFriendReqScript : MonoBehaviour {
 
             data = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
-            if (data.TryGetValue("result", out isSuccess))
+            if (!data.TryGetValue("result", out isSuccess))
             {
-
+                isSuccess = false;
             }
 
-            if (isSuccess != null && (bool)isSuccess)
+            if ((bool)isSuccess)
             {
                 Debug.Log("accept success");
                 NGUITools.Destroy(this.gameObject);

@@ -160,11 +160,11 @@ public class PrefabGiftScript : MonoBehaviour {
 		WbcManager.socket.Request(Config.ROUTE_RCV_MESSAGE, parameter, delegate(string obj) {
 			object result = false;
 			JsonObject rcv = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
-			// A reply with no "result" leaves result null, so it counts as a failure rather
+			// A reply with no "result" leaves the default false, so it counts as a failure rather
 			// than throwing.
-			if (rcv.TryGetValue("result", out result)) {}
+			if (!rcv.TryGetValue("result", out result)) { result = false; }
 			
-			if(result != null && (bool)result){
+			if((bool)result){
 				Debug.Log("collect success");
 				this.objBtnCollcet.SetActive(false);
 				this.objBtnCollected.SetActive(true);
