@@ -15,7 +15,6 @@ public class HeartBeatService
 		public float timeout;
 		private DateTime lastPongDate;
 		public BestHTTP.WebSocket.WebSocket websocket;
-		private float deltaTime;
 		private bool heartBeatEnable;
 		private System.Action onHeartbeatTimeout;
 
@@ -93,7 +92,6 @@ public class HeartBeatService
 		    }
 		    else
 		    {
-                deltaTime = 0;
                 websocket.Send(PackageProtocol.encode(PackageType.PKG_HEARTBEAT));
             }
 			
