@@ -283,17 +283,17 @@ public class PopupPlayerInfo : MonoBehaviour
 			}
 		}
 
-		float parsentage = 0f;
+		float winRate = 0f;
 		
 		// Skips the division when no hands were played, so the rate shows 0% instead of NaN.
 		if(userInfo.record.handPlayed != 0)
 		{
-			parsentage = ((float)userInfo.record.generalWinCnt / (float)userInfo.record.handPlayed) * 100f;
+			winRate = ((float)userInfo.record.generalWinCnt / (float)userInfo.record.handPlayed) * 100f;
 		}
 
 		labelRecord1.text = Utils.ConvertTimeStampToString(userInfo.record.playerSince);
 		// The win rate is truncated, e.g. 2 wins in 3 hands shows 66%.
-		labelRecord2.text = (int)parsentage + "% / " + userInfo.record.handPlayed + " hands";
+		labelRecord2.text = (int)winRate + "% / " + userInfo.record.handPlayed + " hands";
 		labelRecord3.text = "$" + Utils.ConvertChipsStringToString(userInfo.record.averageWinningPerHand, 9) + " / hand";
 		labelRecord4.text = "$" + Utils.ConvertChipsStringToString(userInfo.record.biggestWon, 9);
 	}
