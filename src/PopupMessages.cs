@@ -187,9 +187,9 @@ public class PopupMessages : MonoBehaviour
 	// Collect All.
 	public void OnClickCollectAll()
 	{
-		JsonObject temp = new JsonObject();
-		temp.Add("type", "chips");
-		WbcManager.socket.Request(Config.ROUTE_RCV_ALLMESSAGE, temp, (obj) =>
+		JsonObject parameter = new JsonObject();
+		parameter.Add("type", "chips");
+		WbcManager.socket.Request(Config.ROUTE_RCV_ALLMESSAGE, parameter, (obj) =>
 		                          {
 			Debug.Log("Collect All");
 			// GetMessage answers asynchronously, so the block below runs before the refreshed list
@@ -219,9 +219,9 @@ public class PopupMessages : MonoBehaviour
 	// Accept All.
 	public void OnClickAcceptAll()
 	{
-		JsonObject temp = new JsonObject();
-		temp.Add("type", "reqFriend");
-		WbcManager.socket.Request(Config.ROUTE_RCV_ALLMESSAGE, temp, (obj) =>
+		JsonObject parameter = new JsonObject();
+		parameter.Add("type", "reqFriend");
+		WbcManager.socket.Request(Config.ROUTE_RCV_ALLMESSAGE, parameter, (obj) =>
 		                          {
 			Debug.Log("Accept All");
 			// As with collect-all, the empty state below is shown at once and the reloaded list

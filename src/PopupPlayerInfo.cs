@@ -79,25 +79,25 @@ public class PopupPlayerInfo : MonoBehaviour
 			// Blank or all-space input is ignored, and the keyboard stays set.
 			if(enteredText != string.Empty)
 			{
-				string tempNickname;
+				string nickname;
 
 				// Nicknames are capped at 20 characters and sent untrimmed; 25 characters become
 				// the first 20.
 				if(keyboard.text.Length >= 20)
 				{
-					tempNickname = keyboard.text.Substring(0, 20);
+					nickname = keyboard.text.Substring(0, 20);
 				}
 				else
 				{
-					tempNickname = keyboard.text.Substring(0, keyboard.text.Length);
+					nickname = keyboard.text.Substring(0, keyboard.text.Length);
 				}
 
-				JsonObject temp = new JsonObject();
-				temp.Add("nickName", tempNickname);
+				JsonObject parameter = new JsonObject();
+				parameter.Add("nickName", nickname);
 
 				bool result = false;
 				
-				WbcManager.socket.Request(Config.ROUTE_RCV_SETNICKNAME, temp, (obj) =>
+				WbcManager.socket.Request(Config.ROUTE_RCV_SETNICKNAME, parameter, (obj) =>
 				                          {
 					Debug.Log("ROUTE_RCV_SETNICKNAME " + obj);
 					JsonObject response = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
@@ -108,7 +108,7 @@ public class PopupPlayerInfo : MonoBehaviour
 						{
 							Debug.Log("Success SETNICKNAME");
 							// The label only changes once the server confirms.
-							labelUserName.text = tempNickname;
+							labelUserName.text = nickname;
 						}
 						else
 						{
@@ -130,10 +130,10 @@ public class PopupPlayerInfo : MonoBehaviour
 	{
 		comm.WbcManager.OpenLoading();
 
-		JsonObject temp = new JsonObject();
-		temp.Add("userId", userId);
+		JsonObject parameter = new JsonObject();
+		parameter.Add("userId", userId);
 		
-		WbcManager.socket.Request(Config.ROUTE_GET_USERINFO, temp, (obj) =>
+		WbcManager.socket.Request(Config.ROUTE_GET_USERINFO, parameter, (obj) =>
 		                          {
 			comm.WbcManager.CloseLoading();
 			Debug.Log("ROUTE_GET_USERINFO " + obj);
@@ -359,11 +359,11 @@ public class PopupPlayerInfo : MonoBehaviour
 	{
 		comm.WbcManager.OpenLoading();
 
-		JsonObject temp = new JsonObject();
+		JsonObject parameter = new JsonObject();
 		// The full location string, including the part after ':', is sent as the room id.
-		temp.Add("roomId", currentUser.location);
+		parameter.Add("roomId", currentUser.location);
 		
-		WbcManager.socket.Request(Config.ROUTE_RCV_JOINROOM, temp, (obj) =>
+		WbcManager.socket.Request(Config.ROUTE_RCV_JOINROOM, parameter, (obj) =>
 		                          {
 			Debug.Log("ROUTE_RCV_JOINROOM " + obj);
 			
@@ -436,12 +436,12 @@ public class PopupPlayerInfo : MonoBehaviour
 			objBtnLike.GetComponent<BoxCollider2D>().enabled = false;
 			spriteLikeBtn.color = new Color(73f/255f, 73f/255f, 73f/255f, 1);
 
-			JsonObject temp = new JsonObject();
-			temp.Add("friendId", currentUser.userId);
+			JsonObject parameter = new JsonObject();
+			parameter.Add("friendId", currentUser.userId);
 			
 			bool result = false;
 			
-			WbcManager.socket.Request(Config.ROUTE_RCV_SETLIKE, temp, (obj) =>
+			WbcManager.socket.Request(Config.ROUTE_RCV_SETLIKE, parameter, (obj) =>
 			                          {
 				Debug.Log("ROUTE_RCV_SETLIKE " + obj);
 				JsonObject response = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
@@ -478,12 +478,12 @@ public class PopupPlayerInfo : MonoBehaviour
 			objBtnFriend.GetComponent<BoxCollider2D>().enabled = false;
 			spriteFriendBtn.color = new Color(73f/255f, 73f/255f, 73f/255f, 1);
 
-			JsonObject temp = new JsonObject();
-			temp.Add("friendId", currentUser.userId);
+			JsonObject parameter = new JsonObject();
+			parameter.Add("friendId", currentUser.userId);
 			
 			bool result = false;
 			
-			WbcManager.socket.Request(Config.ROUTE_RCV_REQFRIEND, temp, (obj) =>
+			WbcManager.socket.Request(Config.ROUTE_RCV_REQFRIEND, parameter, (obj) =>
 			                          {
 				Debug.Log("ROUTE_RCV_REQFRIEND " + obj);
 				JsonObject response = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);

@@ -74,10 +74,10 @@ public class PopupPromoCode : MonoBehaviour
 
 	public void CheckPromoCode(string promoCode, bool isManual)
 	{
-		JsonObject temp = new JsonObject();
-		temp.Add("code", promoCode);
+		JsonObject parameter = new JsonObject();
+		parameter.Add("code", promoCode);
 
-		WbcManager.socket.Request(Config.ROUTE_RCV_PROMOCODE, temp, (obj) =>
+		WbcManager.socket.Request(Config.ROUTE_RCV_PROMOCODE, parameter, (obj) =>
 		                          {
 			Debug.Log("ROUTE_RCV_PROMOCODE " + obj);
 			
