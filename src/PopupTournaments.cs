@@ -368,10 +368,10 @@ public class PopupTournaments : MonoBehaviour
     public void GetLeadersInfo(string cityName)
     {
         comm.WbcManager.OpenLoading();
-        JsonObject query0 = new JsonObject();
-        query0.Add("city", cityName);
+        JsonObject parameter = new JsonObject();
+        parameter.Add("city", cityName);
 
-        WbcManager.socket.Request(Config.ROUTE_GET_TOURNAMENTLEADERS, query0, (obj) =>
+        WbcManager.socket.Request(Config.ROUTE_GET_TOURNAMENTLEADERS, parameter, (obj) =>
         {
             Debug.Log("ROUTE_GET_TOURNAMENTLEADERS " + obj);
 
@@ -462,13 +462,13 @@ public class PopupTournaments : MonoBehaviour
 
         Debug.Log("current ringcnt " + currentRingCnt);
 
-        JsonObject query0 = new JsonObject();
-        query0.Add("tournamentName", tournamentInfo[currentTournamentIdx].name);
-        query0.Add("round", 1);
+        JsonObject parameter = new JsonObject();
+        parameter.Add("tournamentName", tournamentInfo[currentTournamentIdx].name);
+        parameter.Add("round", 1);
         // Only the round-1 query sends a ring count. Round 2 sends only the name and round.
-        query0.Add("betRingCnt", currentRingCnt);
+        parameter.Add("betRingCnt", currentRingCnt);
 
-        BuyIn(query0);
+        BuyIn(parameter);
     }
 
     public void OnClickRound2BuyIn()
@@ -478,20 +478,20 @@ public class PopupTournaments : MonoBehaviour
 
         Debug.Log("current ringcnt " + currentRingCnt);
 
-        JsonObject query0 = new JsonObject();
-        query0.Add("tournamentName", tournamentInfo[currentTournamentIdx].name);
-        query0.Add("round", 2);
+        JsonObject parameter = new JsonObject();
+        parameter.Add("tournamentName", tournamentInfo[currentTournamentIdx].name);
+        parameter.Add("round", 2);
 
-        BuyIn(query0);
+        BuyIn(parameter);
     }
 
     /// <summary>
     /// After a buy-in the waiting popup counts down the players still to come, and the result
     /// popup opens when the tournament ends.
     /// </summary>
-    void BuyIn(JsonObject query0)
+    void BuyIn(JsonObject parameter)
     {
-        WbcManager.socket.Request(Config.ROUTE_RCV_TOURNAMENTBUYIN, query0, (obj) =>
+        WbcManager.socket.Request(Config.ROUTE_RCV_TOURNAMENTBUYIN, parameter, (obj) =>
         {
             Debug.Log("ROUTE_RCV_TOURNAMENTBUYIN " + obj);
 
