@@ -215,51 +215,45 @@ public class PopupTournaments : MonoBehaviour
         string currentBuyIn = string.Empty;
 
         int ringCnt = 0;
-        int ringCnt2 = 0;
         switch (ringStep)
         {
             case 0:
                 ringCnt = 1;
-                ringCnt2 = 1;
                 labelBuyIn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[0], 3);
                 labelRound1Btn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[0], 3);
-                currentRingCnt = ringCnt2;
+                currentRingCnt = ringCnt;
                 labelSliderChangeMent.text = Localization.Get("Translation_11");
                 currentBuyIn = tournamentInfo[currentTournamentIdx].buyInList[0];
                 break;
             case 1:
                 ringCnt = 1;
-                ringCnt2 = 1;
                 labelBuyIn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[0], 3);
                 labelRound1Btn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[0], 3);
-                currentRingCnt = ringCnt2;
+                currentRingCnt = ringCnt;
                 labelSliderChangeMent.text = "YOU'LL GET " + currentRingCnt + " RING(S)";
                 currentBuyIn = tournamentInfo[currentTournamentIdx].buyInList[0];
                 break;
             case 2:
                 ringCnt = 3;
-                ringCnt2 = 3;
                 labelBuyIn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[1], 3);
                 labelRound1Btn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[1], 3);
-                currentRingCnt = ringCnt2;
+                currentRingCnt = ringCnt;
                 labelSliderChangeMent.text = "YOU'LL GET " + currentRingCnt + " RING(S)";
                 currentBuyIn = tournamentInfo[currentTournamentIdx].buyInList[1];
                 break;
             case 3:
                 ringCnt = 5;
-                ringCnt2 = 5;
                 labelBuyIn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[2], 3);
                 labelRound1Btn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[2], 3);
-                currentRingCnt = ringCnt2;
+                currentRingCnt = ringCnt;
                 labelSliderChangeMent.text = "YOU'LL GET " + currentRingCnt + " RING(S)";
                 currentBuyIn = tournamentInfo[currentTournamentIdx].buyInList[2];
                 break;
             case 4:
                 ringCnt = 7;
-                ringCnt2 = 7;
                 labelBuyIn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[3], 3);
                 labelRound1Btn.text = "$" + Utils.ConvertChipsStringToString(tournamentInfo[currentTournamentIdx].buyInList[3], 3);
-                currentRingCnt = ringCnt2;
+                currentRingCnt = ringCnt;
                 labelSliderChangeMent.text = "YOU'LL GET " + currentRingCnt + " RING(S)";
                 currentBuyIn = tournamentInfo[currentTournamentIdx].buyInList[3];
                 break;
