@@ -85,10 +85,10 @@ public class PopupDailyMission : MonoBehaviour
     /// </summary>
     public void OnClickCollect(GameObject objBtn)
     {
-        string division = objBtn.name.Replace("BtnCollect", string.Empty);
+        string missionIdx = objBtn.name.Replace("BtnCollect", string.Empty);
 
         JsonObject json = new JsonObject();
-        json.Add("idx", division);
+        json.Add("idx", missionIdx);
         WbcManager.socket.Request(Config.ROUTE_RCV_DAILYMISSION2, json, (objResult) =>
         {
             Debug.Log("ROUTE_RCV_DAILYMISSION2 " + objResult);
@@ -101,51 +101,51 @@ public class PopupDailyMission : MonoBehaviour
             if (!jsonObject.TryGetValue("result", out result)) { result = false; }
             if (!jsonObject.TryGetValue("amt", out amt)) { amt = string.Empty; }
 
-            string testMethod = string.Empty;
+            string missionName = string.Empty;
 
             if ((bool)result)
             {
                 // Marks the mission collected locally and redraws its row; the name is only the
                 // tracking label for the event.
-                switch (division)
+                switch (missionIdx)
                 {
                     case "0":
-                        testMethod = "MANILA";
+                        missionName = "MANILA";
                         Config.USER.dailyMission2[0].isCollected = true;
                         prefabDailyMissionList[0].SetMission(0, Config.USER.dailyMission2[0]);
                         break;
                     case "1":
-                        testMethod = "SEOUL";
+                        missionName = "SEOUL";
                         Config.USER.dailyMission2[1].isCollected = true;
                         prefabDailyMissionList[1].SetMission(1, Config.USER.dailyMission2[1]);
                         break;
                     case "2":
-                        testMethod = "SINGAPORE";
+                        missionName = "SINGAPORE";
                         Config.USER.dailyMission2[2].isCollected = true;
                         prefabDailyMissionList[2].SetMission(2, Config.USER.dailyMission2[2]);
                         break;
                     case "3":
-                        testMethod = "LONDON";
+                        missionName = "LONDON";
                         Config.USER.dailyMission2[3].isCollected = true;
                         prefabDailyMissionList[3].SetMission(3, Config.USER.dailyMission2[3]);
                         break;
                     case "4":
-                        testMethod = "LAS VEGAS";
+                        missionName = "LAS VEGAS";
                         Config.USER.dailyMission2[4].isCollected = true;
                         prefabDailyMissionList[4].SetMission(4, Config.USER.dailyMission2[4]);
                         break;
                     case "5":
-                        testMethod = "MACAU";
+                        missionName = "MACAU";
                         Config.USER.dailyMission2[5].isCollected = true;
                         prefabDailyMissionList[5].SetMission(5, Config.USER.dailyMission2[5]);
                         break;
                     case "6":
-                        testMethod = "MEGA BONUS";
+                        missionName = "MEGA BONUS";
                         Config.USER.dailyMission2[6].isCollected = true;
                         prefabDailyMissionList[6].SetMission(6, Config.USER.dailyMission2[6]);
                         break;
                 }
-                TapjoyUnity.Tapjoy.TrackEvent("EventCount", "DailyMission", testMethod, null, 0L);
+                TapjoyUnity.Tapjoy.TrackEvent("EventCount", "DailyMission", missionName, null, 0L);
             }
 
             // Opens the success popup whether the collection worked or not, with the amount from
