@@ -42,10 +42,10 @@ public class PopupSpin : MonoBehaviour
 		positionY = objOpenSpinBtn.transform.localPosition.y;
 	}
 
-	public void SetOpenSpinBtn(bool tf)
+	public void SetOpenSpinBtn(bool isEnabled)
 	{
-		objOpenSpinBtn.GetComponent<BoxCollider2D>().enabled = tf;
-		if (tf)
+		objOpenSpinBtn.GetComponent<BoxCollider2D>().enabled = isEnabled;
+		if (isEnabled)
 		{
 			labelFreeSpin.gameObject.SetActive(true);
 			labelSpinTimer.gameObject.SetActive(false);
