@@ -189,7 +189,7 @@ public class PopupSpin : MonoBehaviour
 	// Raised when application go to pause
 	void OnApplicationPause(bool isPause)
 	{
-		if ((isPause))
+		if (isPause)
 		{
             pauseTime = DateTime.Now;
 		}
