@@ -46,15 +46,15 @@ public class PopupChipStore : MonoBehaviour {
 		spriteVipLevel.spriteName = "vip_"+Config.USER.vipLevel.ToLower();
 		Utils.ClearGridList(gridChipStore.gameObject);
 		if(iapInfoList!=null) {
-			bool isSequence = false;
+			bool isAscending = false;
 
 			// The order is taken from the first two items only: ascending or equal vipPoint gives
 			// true. With one item the flag stays false.
 			if(iapInfoList.Length>1) {	
 				if(iapInfoList[0].vipPoint > iapInfoList[1].vipPoint) {					
-					isSequence = false;
+					isAscending = false;
 				} else {					
-					isSequence = true;
+					isAscending = true;
 				}
 			}
 
@@ -62,8 +62,8 @@ public class PopupChipStore : MonoBehaviour {
 			// back into OnClickIAP.
 			for(int i=0; i<iapInfoList.Length; i++) {
 				// 구매가능한 리스트
-				GameObject item1 = NGUITools.AddChild(gridChipStore.gameObject,prefabChipStoreItem.gameObject);
-				item1.GetComponent<PrefabChipStoreScript>().SetChipStoreItem(isSequence,i,iapInfoList[i],gameObject.GetComponent<PopupChipStore>());
+				GameObject item = NGUITools.AddChild(gridChipStore.gameObject,prefabChipStoreItem.gameObject);
+				item.GetComponent<PrefabChipStoreScript>().SetChipStoreItem(isAscending,i,iapInfoList[i],gameObject.GetComponent<PopupChipStore>());
 
 			}
 			gridChipStore.Reposition();
