@@ -81,11 +81,11 @@ public class PrefabFriendsScript : MonoBehaviour {
 			} else {
 				// Location is split on ':' and the first part is shown, e.g. "new_york:12" shows
 				// "NEW YORK"; the whole string is kept as the room id.
-				string[] strArray = friendItem.location.Split(':');
+				string[] locationParts = friendItem.location.Split(':');
 				currentLocation = friendItem.location;
 				spriteJoin.GetComponent<UISprite>().color = new Color(255 / 255f, 255 / 255f, 255 / 255f, 255 / 255f);
 				spriteJoin.GetComponent<BoxCollider2D>().enabled = true;
-				labelUserLocation.text = strArray[0].ToUpper().Replace("_", " ");
+				labelUserLocation.text = locationParts[0].ToUpper().Replace("_", " ");
 				objOnlineBox.SetActive(true);
 			}
 			
