@@ -45,19 +45,19 @@ public class PrefabFriendsScript : MonoBehaviour {
 			textureUserImage.gameObject.SetActive(false);
 			labelUserName.gameObject.SetActive(false);
 			labelUserLocation.gameObject.SetActive(false);
-			spriteJoin.gameObject.SetActive(false);
-			spriteSend.gameObject.SetActive(false);
-			groupLoadMore.gameObject.SetActive(true);
-			groupLoadPrev.gameObject.SetActive(false);
+			spriteJoin.SetActive(false);
+			spriteSend.SetActive(false);
+			groupLoadMore.SetActive(true);
+			groupLoadPrev.SetActive(false);
 			objOnlineBox.SetActive(false);
 		}else if(separator.Equals("prev")){
 			textureUserImage.gameObject.SetActive(false);
 			labelUserName.gameObject.SetActive(false);
 			labelUserLocation.gameObject.SetActive(false);
-			spriteJoin.gameObject.SetActive(false);
-			spriteSend.gameObject.SetActive(false);
-			groupLoadMore.gameObject.SetActive(false);
-			groupLoadPrev.gameObject.SetActive(true);
+			spriteJoin.SetActive(false);
+			spriteSend.SetActive(false);
+			groupLoadMore.SetActive(false);
+			groupLoadPrev.SetActive(true);
 			objOnlineBox.SetActive(false);
 		}else{
 			if (fbId != null) {
