@@ -64,10 +64,9 @@ public class PrefabFriendReqScript : MonoBehaviour {
 
         WbcManager.socket.Request(Config.ROUTE_RCV_MESSAGE, sendInfo, (obj) =>
         {
-            SimpleJson.JsonObject data;
             object isSuccess = false;
 
-            data = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
+            SimpleJson.JsonObject data = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
             // isSuccess keeps its initial false when the reply has no "result" key. The cast below
             // throws if "result" is not a bool.
@@ -101,10 +100,9 @@ public class PrefabFriendReqScript : MonoBehaviour {
 
         WbcManager.socket.Request(Config.ROUTE_RCV_MESSAGE, sendInfo, (obj) =>
         {
-            SimpleJson.JsonObject data;
             object isSuccess = false;
 
-            data = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
+            SimpleJson.JsonObject data = (SimpleJson.JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
             if (!data.TryGetValue("result", out isSuccess))
             {
