@@ -18,7 +18,7 @@ public class PopupTournamentLeaderboard : MonoBehaviour {
     public JsonClass.LeadersList[] leaderboardInfo;
     public PopupPlayerInfo PopupPlayerInfo;
 
-    private string cityName;
+    private string tournamentName;
 
     // Use this for initialization
     void Start () {
@@ -30,12 +30,12 @@ public class PopupTournamentLeaderboard : MonoBehaviour {
 	
 	}
 
-    public void InputLeadersInfo(JsonClass.LeadersList[] leaderboardInfo_, string _cityName)
+    public void InputLeadersInfo(JsonClass.LeadersList[] leaderboardInfo_, string tournamentName_)
     {
         leaderboardInfo = leaderboardInfo_;
-        cityName = _cityName;
-        // City names come with underscores, so "NEW_YORK" is shown as "NEW YORK".
-        labelCityName.text = cityName.Replace("_", " ").ToUpper();
+        tournamentName = tournamentName_;
+        // Tournament names come with underscores, so "HIGH_ROLLER" is shown as "HIGH ROLLER".
+        labelCityName.text = tournamentName.Replace("_", " ").ToUpper();
     }
 
     public void SetTournamentLeaders()
@@ -48,16 +48,17 @@ public class PopupTournamentLeaderboard : MonoBehaviour {
             GameObject obj = NGUITools.AddChild(gridTournamentLeaderboard.gameObject, prefabLeaderboardItem.gameObject);
             // Each row gets its index i as its rank position, starting at 0, so the array order is
             // the ranking.
-            obj.GetComponent<PrefabTournamentLeaderboardScript>().SetLeadersItem(PopupPlayerInfo, cityName, leaderboardInfo[i].userId, leaderboardInfo[i].fbId, i, leaderboardInfo[i].nickName, leaderboardInfo[i].level, leaderboardInfo[i].score, leaderboardInfo[i].tier);
+            obj.GetComponent<PrefabTournamentLeaderboardScript>().SetLeadersItem(PopupPlayerInfo, tournamentName, leaderboardInfo[i].userId, leaderboardInfo[i].fbId, i, leaderboardInfo[i].nickName, leaderboardInfo[i].level, leaderboardInfo[i].score, leaderboardInfo[i].tier);
         }
 
         gridTournamentLeaderboard.Reposition();
     }
 
     /// <summary>
-    /// cityName is not used here. The label keeps the city from the last InputLeadersInfo call.
+    /// tournamentName is not used here. The label keeps the tournament from the last
+    /// InputLeadersInfo call.
     /// </summary>
-    public void OpenPopup(string cityName)
+    public void OpenPopup(string tournamentName)
     {
         comm = GetComponent<CommonPopupScript>();
         comm.OpenPopup();

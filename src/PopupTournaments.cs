@@ -359,11 +359,11 @@ public class PopupTournaments : MonoBehaviour
         }
     }
 
-    public void GetLeadersInfo(string cityName)
+    public void GetLeadersInfo(string tournamentName)
     {
         comm.WbcManager.OpenLoading();
         JsonObject parameter = new JsonObject();
-        parameter.Add("city", cityName);
+        parameter.Add("city", tournamentName);
 
         WbcManager.socket.Request(Config.ROUTE_GET_TOURNAMENTLEADERS, parameter, (obj) =>
         {
@@ -374,11 +374,11 @@ public class PopupTournaments : MonoBehaviour
             for (int i = 0; i < leadersList.Length; i++)
             {
                 GameObject item = NGUITools.AddChild(gridTournamentLeaderboard.gameObject, PrefabTournamentMiniLeaderboardItem.gameObject);
-                item.GetComponent<PrefabTournamentMiniLeaderboardScript>().SetLeadersItem(PopupPlayerInfo, cityName, leadersList[i].userId, leadersList[i].fbId, i, leadersList[i].nickName, leadersList[i].score);
+                item.GetComponent<PrefabTournamentMiniLeaderboardScript>().SetLeadersItem(PopupPlayerInfo, tournamentName, leadersList[i].userId, leadersList[i].fbId, i, leadersList[i].nickName, leadersList[i].score);
             }
             gridTournamentLeaderboard.Reposition();
 
-            PopupTournamentLeaderboard.InputLeadersInfo(leadersList, cityName);
+            PopupTournamentLeaderboard.InputLeadersInfo(leadersList, tournamentName);
 
             comm.WbcManager.CloseLoading();
         });

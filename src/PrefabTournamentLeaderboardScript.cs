@@ -41,7 +41,7 @@ public class PrefabTournamentLeaderboardScript : MonoBehaviour
     /// grade 0 to 4 picks medal icons 01 to 05. -1 shows "-" in the non-ranker label, and any other
     /// value shows the number itself.
     /// </summary>
-    public void SetLeadersItem(PopupPlayerInfo childPopup, string cityName, string userId, string fbId, int grade, string userName, int level, string score, string tier)
+    public void SetLeadersItem(PopupPlayerInfo childPopup, string tournamentName, string userId, string fbId, int grade, string userName, int level, string score, string tier)
     {
         this.PopupPlayerInfo = childPopup;
 
@@ -84,9 +84,9 @@ public class PrefabTournamentLeaderboardScript : MonoBehaviour
             this.labelNonRankerGrade.text = grade + string.Empty;
         }
         
-        // An unknown cityName keeps the current medal sprite, but the medal effect is still
+        // An unknown tournamentName keeps the current medal sprite, but the medal effect is still
         // applied to it below.
-        switch (cityName)
+        switch (tournamentName)
         {
             case "PUMPJACK_GOLD":
                 this.spriteMedal.spriteName = "medal_1";

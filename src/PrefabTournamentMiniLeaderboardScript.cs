@@ -29,7 +29,7 @@ public class PrefabTournamentMiniLeaderboardScript : MonoBehaviour
     /// Smaller row than the full leaderboard: grade 0 to 6 maps to icons 01 to 07. Any other grade,
     /// including -1, leaves the icon unchanged and hides nothing.
     /// </summary>
-    public void SetLeadersItem(PopupPlayerInfo childPopup, string cityName, string userId, string fbId, int grade, string userName, string score)
+    public void SetLeadersItem(PopupPlayerInfo childPopup, string tournamentName, string userId, string fbId, int grade, string userName, string score)
     {
         this.PopupPlayerInfo = childPopup;
 
@@ -65,9 +65,9 @@ public class PrefabTournamentMiniLeaderboardScript : MonoBehaviour
             this.spriteRankerGrade.spriteName = "icon_medal_07";
         }
         
-        // The city-to-medal mapping must stay in step with PrefabTournamentLeaderboardScript. An
-        // unknown city keeps the current sprite.
-        switch (cityName)
+        // The tournament-to-medal mapping must stay in step with PrefabTournamentLeaderboardScript.
+        // An unknown tournament keeps the current sprite.
+        switch (tournamentName)
         {
             case "PUMPJACK_GOLD":
                 this.spriteMedal.spriteName = "medal_1";
