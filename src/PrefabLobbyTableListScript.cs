@@ -43,10 +43,10 @@ public class PrefabLobbyTableListScript : MonoBehaviour {
 		labelUserCnt.text = "0/7";
 	}
 	
-	public void SetTable(JsonClass.RoomInfo roomInfo, LobbyManager obj1, PopupChooseTable obj2, PopupCityLanding obj3) {
-		this.LobbyManager = obj1;
-		this.PopupChooseTable = obj2;
-		this.PopupCityLanding = obj3;
+	public void SetTable(JsonClass.RoomInfo roomInfo, LobbyManager lobbyManager, PopupChooseTable popupChooseTable, PopupCityLanding popupCityLanding) {
+		this.LobbyManager = lobbyManager;
+		this.PopupChooseTable = popupChooseTable;
+		this.PopupCityLanding = popupCityLanding;
 
 		InitTable();
 		

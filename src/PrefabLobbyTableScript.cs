@@ -45,11 +45,11 @@ public class PrefabLobbyTableScript : MonoBehaviour {
 		}
 	}
 
-	public void SetTable(JsonClass.RoomInfo roomInfo, LobbyManager obj1, LobbyTableManager obj2, PopupScoreboard obj3, PopupCityLanding obj4) {
-		this.LobbyManager = obj1;
-		this.LobbyTableManager = obj2;
-		this.PopupScoreboard = obj3;
-		this.PopupCityLanding = obj4;
+	public void SetTable(JsonClass.RoomInfo roomInfo, LobbyManager lobbyManager, LobbyTableManager lobbyTableManager, PopupScoreboard popupScoreboard, PopupCityLanding popupCityLanding) {
+		this.LobbyManager = lobbyManager;
+		this.LobbyTableManager = lobbyTableManager;
+		this.PopupScoreboard = popupScoreboard;
+		this.PopupCityLanding = popupCityLanding;
 
 		InitTable();
 
