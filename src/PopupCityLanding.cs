@@ -182,14 +182,14 @@ public class PopupCityLanding : MonoBehaviour
     }
 
     /// <summary>
-    /// Exactly one of obj1 or obj2 is expected; OnClickPlayNow falls back to obj2 when obj1 is
-    /// null.
+    /// Exactly one of lobbyTable or lobbyTableList is expected; OnClickPlayNow falls back to
+    /// lobbyTableList when lobbyTable is null.
     /// </summary>
-    public void OpenPopup(string city, PrefabLobbyTableScript obj1, PrefabLobbyTableListScript obj2){
+    public void OpenPopup(string city, PrefabLobbyTableScript lobbyTable, PrefabLobbyTableListScript lobbyTableList){
         comm = GetComponent<CommonPopupScript>();
         comm.OpenPopup();
-        PrefabLobbyTableScript = obj1;
-        PrefabLobbyTableListScript = obj2;
+        PrefabLobbyTableScript = lobbyTable;
+        PrefabLobbyTableListScript = lobbyTableList;
 
         // Underscores become spaces for display, so "LAS_VEGAS" shows as "LAS VEGAS".
         labelTitle.text = city.Replace("_", " ").ToUpper();
