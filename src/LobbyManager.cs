@@ -68,10 +68,10 @@ public class LobbyManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// tableIdx is a Config.GROUP_LIST index as a string; "-1" (no previous table) shows group 0.
+	/// groupIdx is a Config.GROUP_LIST index as a string; "-1" (no previous table) shows group 0.
 	/// </summary>
-	public void GetRoomInfo(string tableIdx, bool flag) {
-		int no = tableIdx.Equals("-1") ? 0 : Convert.ToInt32(tableIdx);
+	public void GetRoomInfo(string groupIdx, bool unused) {
+		int no = groupIdx.Equals("-1") ? 0 : Convert.ToInt32(groupIdx);
 		JsonObject json = new JsonObject();
 		json.Add("stake", Config.GROUP_LIST[no].stake);
 		WbcManager.socket.Request(Config.ROUTE_RCV_ROOMLIST, json, (obj) => {
@@ -104,7 +104,7 @@ public class LobbyManager : MonoBehaviour {
 	/// Reads the player again into Config.USER (the reply carries no access token, so the current
 	/// one is kept), updates the lobby labels, then runs action.
 	/// </summary>
-	public void RefreshLobbyInfo(bool flag, Action action) {
+	public void RefreshLobbyInfo(bool afterChange, Action action) {
 		JsonObject json = new JsonObject();
 		json.Add("userId", Config.USER.userId);
 		WbcManager.socket.Request(Config.ROUTE_GET_USERINFO, json, (obj) => {
