@@ -133,31 +133,31 @@ public class PopupSettings : MonoBehaviour
 
 				WbcManager.socket.Request(Config.ROUTE_ASSIGN_FB, jsonData,(obj) => {
 					Debug.Log("ROUTE_ASSIGN_FB received");
-					var resultObject = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
+					var assignReply = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj);
 
-					bool result_ = false;
+					bool assigned = false;
 
-					if (resultObject.TryGetValue("result", out result_))
+					if (assignReply.TryGetValue("result", out assigned))
 					{
 					}
 
 
-					WbcManager.socket.Request(Config.ROUTE_LOGOUT_GAME, null,(obj_) => {
-						Debug.Log("ROUTE_LOGOUT_GAME " + obj_);
-						var resultObject_ = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(obj_.ToString());
+					WbcManager.socket.Request(Config.ROUTE_LOGOUT_GAME, null,(logoutObj) => {
+						Debug.Log("ROUTE_LOGOUT_GAME " + logoutObj);
+						var logoutReply = (JsonObject)SimpleJson.SimpleJson.DeserializeObject(logoutObj);
 
-						bool result__ = false;
+						bool loggedOut = false;
 
 
-						if (resultObject_.TryGetValue("result", out result__))
+						if (logoutReply.TryGetValue("result", out loggedOut))
 						{
 						}
 
-						if (result_ && result__)
+						if (assigned && loggedOut)
 						{
 							SceneManager.LoadSceneAsync("Scene0_Loading");
 						}
-						else if (result__)
+						else if (loggedOut)
 						{
 							Config.USER = Serializer.Deserialize<JsonClass.UserInfo>(obj);
 							Debug.Log(Config.USER.userId);
