@@ -121,8 +121,6 @@ public class PopupSettings : MonoBehaviour
 	{
 		if (FB.IsLoggedIn)
 		{
-			var aToken = AccessToken.CurrentAccessToken;
-
 			FB.API("/me?fields=first_name,friends", HttpMethod.GET, delegate(IGraphResult _result)
 			{
 				IDictionary<string, object> friends = (Dictionary<string, object>)_result.ResultDictionary["friends"];
