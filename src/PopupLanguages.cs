@@ -86,15 +86,15 @@ public class PopupLanguages : MonoBehaviour {
 	/// Selected button: white with gradient and black text; others: dark grey without gradient and
 	/// white text.
 	/// </summary>
-	public void SetOnOffBtn(bool tf, UISprite spriteBtn, UILabel labelLabel){
+	public void SetOnOffBtn(bool tf, UISprite spriteBtn, UILabel labelBtn){
 		if(tf){
 			spriteBtn.applyGradient = true;
 			spriteBtn.color = new Color(1.0f, 1.0f, 1.0f);
-			labelLabel.color = new Color(0.0f, 0.0f,  0.0f);
+			labelBtn.color = new Color(0.0f, 0.0f,  0.0f);
 		}else{
 			spriteBtn.applyGradient = false;
 			spriteBtn.color = new Color(33/255.0f, 34/255.0f, 39/255.0f);
-			labelLabel.color = new Color(1.0f, 1.0f,  1.0f);
+			labelBtn.color = new Color(1.0f, 1.0f,  1.0f);
 		}
 	}
 }
