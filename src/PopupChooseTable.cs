@@ -66,7 +66,7 @@ public class PopupChooseTable : MonoBehaviour {
 		// asked, even if another tab is active by then.
 		WbcManager.socket.Request(Config.ROUTE_RCV_ROOMLIST,json,(string obj)=>{
 			Debug.Log("ROUTE_RCV_ROOMLIST "+obj);
-			JsonClass.RoomInfo[] roomList = (JsonClass.RoomInfo[])EasyJSON.Serializer.Deserialize<JsonClass.RoomInfo[]>(obj);	
+			JsonClass.RoomInfo[] roomList = EasyJSON.Serializer.Deserialize<JsonClass.RoomInfo[]>(obj);	
 
 			SetTable(no,roomList);
 		});			
