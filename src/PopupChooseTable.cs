@@ -117,8 +117,8 @@ public class PopupChooseTable : MonoBehaviour {
 	/// Tab objects must be named "Tab0" to "Tab5"; the digit after "Tab" selects both the tab and
 	/// the stake group.
 	/// </summary>
-	public void OnClickTab(GameObject obj) {
-		string no = obj.name.Replace("Tab",string.Empty);
+	public void OnClickTab(GameObject tab) {
+		string no = tab.name.Replace("Tab",string.Empty);
 
 
 		// Every tab is switched off first, so exactly one panel stays visible.

@@ -44,10 +44,10 @@ public class PopupLanguages : MonoBehaviour {
 		}
 	}
 
-	public void OnClickLanguage(GameObject obj){
+	public void OnClickLanguage(GameObject button){
 		// The button's GameObject name, with "Btn" removed, selects the language; an unknown name
 		// changes nothing but is still marked as modified below.
-		switch(obj.name.Replace("Btn", string.Empty)){
+		switch(button.name.Replace("Btn", string.Empty)){
 		case "English":
 			AvoEx.EncryptPrefs.SetInt("LANGUAGE", 0);
 			Config.SETTING.LANGUAGE = 0;

@@ -83,11 +83,11 @@ public class PopupNotice : MonoBehaviour
 	}
 
 	// 공지 이미지 클릭 시 해당 url 오픈.
-	public void OnClickNotice(GameObject obj)
+	public void OnClickNotice(GameObject notice)
 	{
 		// Cases map TextureNotice1..4 to urlList 0..3; the Count checks cover fewer notices than
 		// slots.
-		switch(obj.name)
+		switch(notice.name)
 		{
 			case "TextureNotice1":
 			if(urlList.Count > 0 && urlList[0] != string.Empty)
