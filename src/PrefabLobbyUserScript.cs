@@ -38,8 +38,8 @@ public class PrefabLobbyUserScript : MonoBehaviour {
 	/// This resets the slot to an empty, hidden state; it must run before SetUserInfo, which reads
 	/// PopupPlayerInfo.
 	/// </summary>
-	public void InitUserInfo(PopupPlayerInfo obj) {
-		PopupPlayerInfo = obj;
+	public void InitUserInfo(PopupPlayerInfo popupPlayerInfo) {
+		PopupPlayerInfo = popupPlayerInfo;
 		userId = null;
 		isLoaded = false;
 		textureUserImage.mainTexture = PopupPlayerInfo.defaultImage;
