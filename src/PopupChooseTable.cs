@@ -106,8 +106,8 @@ public class PopupChooseTable : MonoBehaviour {
 		if(roomList!=null) {
 
 			for(int i=0; i<roomList.Length; i++) {
-				GameObject item1 = NGUITools.AddChild(grid.gameObject,prefabTableItem.gameObject);
-				item1.GetComponent<PrefabLobbyTableListScript>().SetTable(roomList[i],LobbyManager,gameObject.GetComponent<PopupChooseTable>(),PopupCityLanding);
+				GameObject item = NGUITools.AddChild(grid.gameObject,prefabTableItem.gameObject);
+				item.GetComponent<PrefabLobbyTableListScript>().SetTable(roomList[i],LobbyManager,gameObject.GetComponent<PopupChooseTable>(),PopupCityLanding);
 			}
 			grid.Reposition();
 		}
