@@ -37,13 +37,9 @@ public class PopupNotice : MonoBehaviour
 				comm = GetComponent<CommonPopupScript>();
 				comm.OpenPopup();
 
-				string url = string.Empty;
-				
 				StartCoroutine(Utils.SetImage(commonInfo.noticeList[i].img, textureNoticeList[i]));
 
-				url = commonInfo.noticeList[i].url;
-
-				urlList.Add(url);
+				urlList.Add(commonInfo.noticeList[i].url);
 			}
 		}
 
