@@ -234,13 +234,13 @@ public class WbcManager : MonoBehaviour
 			Debug.Log("ROUTE_GET_GROUPLIST " + obj);
 			Config.GROUP_LIST = Serializer.Deserialize<JsonClass.GroupInfo[]>(obj);
 
-			socket.Request(Config.ROUTE_GET_IAPLIST, null, (obj_) => {
-				Debug.Log("ROUTE_GET_IAPLIST " + obj_);
-				Config.IAP_INFO_LIST = Serializer.Deserialize<JsonClass.IapInfo[]>(obj_);
+			socket.Request(Config.ROUTE_GET_IAPLIST, null, (iapReply) => {
+				Debug.Log("ROUTE_GET_IAPLIST " + iapReply);
+				Config.IAP_INFO_LIST = Serializer.Deserialize<JsonClass.IapInfo[]>(iapReply);
 
-				socket.Request(Config.ROUTE_GET_FRIENDS, null, (_obj) => {
-					Debug.Log("ROUTE_GET_FRIENDS " + _obj);
-					Config.MY_FRIENDS_LIST = Serializer.Deserialize<JsonClass.FriendItem[]>(_obj);
+				socket.Request(Config.ROUTE_GET_FRIENDS, null, (friendsReply) => {
+					Debug.Log("ROUTE_GET_FRIENDS " + friendsReply);
+					Config.MY_FRIENDS_LIST = Serializer.Deserialize<JsonClass.FriendItem[]>(friendsReply);
 
 					Config.PREV_PLAYING_TABLE = "-1";
 					SceneManager.LoadSceneAsync("Scene1_Lobby");
