@@ -51,8 +51,8 @@ public class PopupLogin : MonoBehaviour
 		// Cancelled or failed logins leave the popup open without a loading screen.
 		if (FB.IsLoggedIn) {
 			comm.WbcManager.OpenLoading ();
-			FB.API ("/me?fields=first_name,friends", HttpMethod.GET, _result => {
-				Debug.Log (_result.RawResult);
+			FB.API ("/me?fields=first_name,friends", HttpMethod.GET, graphResult => {
+				Debug.Log (graphResult.RawResult);
 
 				JsonObject json = new JsonObject ();
 

@@ -121,9 +121,9 @@ public class PopupSettings : MonoBehaviour
 	{
 		if (FB.IsLoggedIn)
 		{
-			FB.API("/me?fields=first_name,friends", HttpMethod.GET, delegate(IGraphResult _result)
+			FB.API("/me?fields=first_name,friends", HttpMethod.GET, delegate(IGraphResult graphResult)
 			{
-				IDictionary<string, object> friends = (Dictionary<string, object>)_result.ResultDictionary["friends"];
+				IDictionary<string, object> friends = (Dictionary<string, object>)graphResult.ResultDictionary["friends"];
 
 				JsonObject jsonData = new JsonObject();
 
