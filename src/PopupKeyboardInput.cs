@@ -38,18 +38,18 @@ public class PopupKeyboardInput : MonoBehaviour
         } else if (cc == "\n" [0] || cc == "\r" [0]) {
           // An empty label is not sent and the chat stays open.
           if (labelText.text != string.Empty) {
-            string str;
+            string msg;
             // Messages are cut to at most 30 characters; a 45-character text sends only its first
             // 30.
             if (labelText.text.Length >= 30) {
-              str = labelText.text.Substring (0, 30);
+              msg = labelText.text.Substring (0, 30);
             } else {
-              str = labelText.text.Substring (0, labelText.text.Length);
+              msg = labelText.text.Substring (0, labelText.text.Length);
             }
             JsonObject jobject = new JsonObject ();
             jobject.Add ("src", Config.USER.userId);
             jobject.Add ("type", "C");
-            jobject.Add ("msg", str);
+            jobject.Add ("msg", msg);
             WbcManager.socket.Notify (Config.ROUTE_RCV_ONCHAT, jobject);
             CloseKeyboardChat ();
           }
@@ -77,16 +77,16 @@ public class PopupKeyboardInput : MonoBehaviour
   {
     // Unlike the Enter key path, the close runs even when nothing was sent.
     if (labelText.text != string.Empty) {
-      string str;
+      string msg;
       if (labelText.text.Length >= 30) {
-        str = labelText.text.Substring (0, 30);
+        msg = labelText.text.Substring (0, 30);
       } else {
-        str = labelText.text.Substring (0, labelText.text.Length);
+        msg = labelText.text.Substring (0, labelText.text.Length);
       }
       JsonObject jobject = new JsonObject ();
       jobject.Add ("src", Config.USER.userId);
       jobject.Add ("type", "C");
-      jobject.Add ("msg", str);
+      jobject.Add ("msg", msg);
       WbcManager.socket.Notify (Config.ROUTE_RCV_ONCHAT, jobject);
     }
     CloseKeyboardChat ();
