@@ -85,15 +85,15 @@ public class CardManager : MonoBehaviour {
 		// Cards leave one after another 0.2s apart and each drops 400 units down; with 4 cards the
 		// last starts at 0.6s.
 		for(int i = 0; i < BURNING_CARD_CNT; i++){
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().SetOnFinished(delegate() {
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().SetOnFinished(delegate() {
 					SoundsManager.PlayAudioDealing2();
 				});
 
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().delay = CARD_DEALING_DELAY_GAP * i;
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().from = new Vector3(((GameObject)gridBurning.transform.GetChild(i).gameObject).transform.localPosition.x, ((GameObject)gridBurning.transform.GetChild(i).gameObject).transform.localPosition.y, ((GameObject)gridBurning.transform.GetChild(i).gameObject).transform.localPosition.z);
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().to = new Vector3(((GameObject)gridBurning.transform.GetChild(i).gameObject).transform.localPosition.x, ((GameObject)gridBurning.transform.GetChild(i).gameObject).transform.localPosition.y - 400, ((GameObject)gridBurning.transform.GetChild(i).gameObject).transform.localPosition.z);
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().PlayForward();
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().delay = CARD_DEALING_DELAY_GAP * i;
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().from = new Vector3(gridBurning.transform.GetChild(i).gameObject.transform.localPosition.x, gridBurning.transform.GetChild(i).gameObject.transform.localPosition.y, gridBurning.transform.GetChild(i).gameObject.transform.localPosition.z);
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().to = new Vector3(gridBurning.transform.GetChild(i).gameObject.transform.localPosition.x, gridBurning.transform.GetChild(i).gameObject.transform.localPosition.y - 400, gridBurning.transform.GetChild(i).gameObject.transform.localPosition.z);
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().PlayForward();
 			
 			// Collection is scheduled from the last card's delay so it waits for the whole row:
 			// with 4 cards, 2 + 0.2 * 3 = 2.6s.
@@ -109,7 +109,7 @@ public class CardManager : MonoBehaviour {
 
 	public void CollectBurningCard(){
 		for(int i = 0; i < BURNING_CARD_CNT; i++){
-			((GameObject)gridBurning.transform.GetChild(i).gameObject).GetComponent<TweenPosition>().PlayReverse();
+			gridBurning.transform.GetChild(i).gameObject.GetComponent<TweenPosition>().PlayReverse();
 
 			if(i.Equals(BURNING_CARD_CNT - 1)){
 				// Destroys the grid children only after the reversed tweens have had the same time
