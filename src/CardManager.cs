@@ -56,7 +56,7 @@ public class CardManager : MonoBehaviour {
 			// call before that finishes leaves extra children, and later loops only touch the
 			// first BURNING_CARD_CNT of them.
 			for(int i = 0; i < BURNING_CARD_CNT; i++){
-				GameObject objC1 = NGUITools.AddChild(gridBurning, prefabBurningCard);
+				NGUITools.AddChild(gridBurning, prefabBurningCard);
 			}
 			// Reposition must run before DealingBurningCard reads each child's localPosition as
 			// the tween's start point.
