@@ -418,18 +418,18 @@ public class CardManager : MonoBehaviour {
 		// Each dealt card, and each yellow card, takes the next 0.2s step, so the yellow card is
 		// shown just before the card after it.
 		float delayIndex = 0f;
-		int HAND_MAX = 0;
+		int slot = 0;
 
 		for(int i = 0; i < bigCnt; i++)
 		{
 			objYellowCard.GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
 
 			if(i < cards.pCards.Length){
-				this.objPlayerCardList[HAND_MAX].GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
+				this.objPlayerCardList[slot].GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
 				
 				if(!cards.pCards[i].Equals("YC"))
 				{
-					this.objPlayerCardList[HAND_MAX].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
+					this.objPlayerCardList[slot].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
 					delayIndex++;
 				}
 				else
@@ -437,20 +437,20 @@ public class CardManager : MonoBehaviour {
 					objYellowCard.GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
 					delayIndex++;
 
-					this.objPlayerCardList[HAND_MAX].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
+					this.objPlayerCardList[slot].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
 					delayIndex++;
 
 					DealingYellowCard ();
 				}
-				this.objPlayerCardList[HAND_MAX].GetComponent<PrefabTableCardScript>().DealingCard();
+				this.objPlayerCardList[slot].GetComponent<PrefabTableCardScript>().DealingCard();
 			}
 
 			if(i < cards.bCards.Length){
-				this.objBankerCardList[HAND_MAX].GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
+				this.objBankerCardList[slot].GetComponent<TweenPosition>().duration = CARD_DEALING_DURATION;
 				
 				if(!cards.bCards[i].Equals("YC"))
 				{
-					this.objBankerCardList[HAND_MAX].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
+					this.objBankerCardList[slot].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
 					delayIndex++;
 				}
 				else
@@ -458,17 +458,17 @@ public class CardManager : MonoBehaviour {
 					objYellowCard.GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
 					delayIndex++;
 
-					this.objBankerCardList[HAND_MAX].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
+					this.objBankerCardList[slot].GetComponent<TweenPosition>().delay = delayIndex * CARD_DEALING_DELAY_GAP;
 					delayIndex++;
 
 					DealingYellowCard ();
 				}
-				this.objBankerCardList[HAND_MAX].GetComponent<PrefabTableCardScript>().DealingCard();
+				this.objBankerCardList[slot].GetComponent<PrefabTableCardScript>().DealingCard();
 			}
 
 			// Only the first round advances the slot, so rounds beyond two both write into slot 1.
 			if(i < 1){
-				HAND_MAX++;
+				slot++;
 			}
 		}
 
