@@ -38,9 +38,9 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
     /// Returns true when it opens.
     /// </summary>
     public bool OnClickedCustomRaiseBtn(){
-        var tmp = this.transform.localPosition;
+        var position = this.transform.localPosition;
         // Exact float comparison, so this only holds once the tween has fully reached 250.
-        if (tmp.x.Equals(250f))
+        if (position.x.Equals(250f))
          {
             sliderCustomRaise.value = 0;
             GetComponent<TweenPosition>().PlayForward();
@@ -64,27 +64,27 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
     public void OnClickRaisePlus()
     {
         // One click moves one slider step, clamped to the 0..1 range.
-        float tmp = sliderCustomRaise.value + (1f / sliderCustomRaise.numberOfSteps);
-        if (tmp > 1f)
+        float value = sliderCustomRaise.value + (1f / sliderCustomRaise.numberOfSteps);
+        if (value > 1f)
         {
             sliderCustomRaise.value = 1f;
         }
         else
         {
-            sliderCustomRaise.value = tmp;
+            sliderCustomRaise.value = value;
         }
     }
 
     public void OnClickRaiseMinus()
     {
-        float tmp = sliderCustomRaise.value - (1f / sliderCustomRaise.numberOfSteps);
-        if (tmp < 0f)
+        float value = sliderCustomRaise.value - (1f / sliderCustomRaise.numberOfSteps);
+        if (value < 0f)
         {
             sliderCustomRaise.value = 0f;
         }
         else
         {
-            sliderCustomRaise.value = tmp;
+            sliderCustomRaise.value = value;
         }
     }
 
@@ -109,15 +109,15 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
         if (maxValue > minValue)
         {
             // stepValue must not be zero, or this division throws.
-            int tmp = (int)((maxValue - minValue) / stepValue);
+            int stepsInRange = (int)((maxValue - minValue) / stepValue);
 
-            if (tmp == 0)
+            if (stepsInRange == 0)
             {
                 sliderCustomRaise.numberOfSteps = 2;
             }
             else
             {
-                sliderCustomRaise.numberOfSteps = tmp + 1;
+                sliderCustomRaise.numberOfSteps = stepsInRange + 1;
             }
         }
         else
