@@ -147,7 +147,7 @@ public class PopupCustomRaiseBarScript : MonoBehaviour
         {
             // For example, value 4/9 with 10 steps gives index 4, so the amount is min + 4*step.
             valueInt = (int)(sliderCustomRaise.value * sliderCustomRaise.numberOfSteps);
-            currentRaiseBarChips = ((ulong)(minValue+(stepValue * Convert.ToUInt64(valueInt)))).ToString();
+            currentRaiseBarChips = (minValue+(stepValue * Convert.ToUInt64(valueInt))).ToString();
             labelRaiseBar.text = "$" + Utils.ConvertChipsStringToString(currentRaiseBarChips, 5);
 
             // Skips the sound on the first change after the lock is set, which is the reset made
