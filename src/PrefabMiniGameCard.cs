@@ -39,9 +39,9 @@ public class PrefabMiniGameCard : MonoBehaviour {
 	/// fires the callback.
 	/// </summary>
 	public void DealingCard(float delay, EventDelegate.Callback cb) {
-		float tempDelay = 0.2f;
-		GetComponent<TweenPosition>().duration = tempDelay;
-		GetComponent<TweenAlpha>().duration = tempDelay;
+		float duration = 0.2f;
+		GetComponent<TweenPosition>().duration = duration;
+		GetComponent<TweenAlpha>().duration = duration;
 		GetComponent<TweenPosition>().delay = delay;
 		GetComponent<TweenAlpha>().delay = delay;
 		GetComponent<TweenPosition>().SetOnFinished(()=>{
@@ -58,9 +58,9 @@ public class PrefabMiniGameCard : MonoBehaviour {
 	/// moved back.
 	/// </summary>
 	public void CollectCard(EventDelegate.Callback cb) {
-		float tempDelay = 0.3f;
-		GetComponent<TweenPosition>().duration = tempDelay;
-		GetComponent<TweenAlpha>().duration = tempDelay;
+		float duration = 0.3f;
+		GetComponent<TweenPosition>().duration = duration;
+		GetComponent<TweenAlpha>().duration = duration;
 		GetComponent<TweenPosition>().delay = 0f;
 		GetComponent<TweenAlpha>().delay = 0f;
 		GetComponent<TweenPosition>().SetOnFinished(()=>{
