@@ -595,9 +595,9 @@ public class PrefabUserScript : MonoBehaviour
                 this.objBettingInfo_label.GetComponent<TweenScale>().duration = 0.001f;
             }
 
-            Vector3 temp = this.objBettingInfo_label.transform.localScale;
+            Vector3 scale = this.objBettingInfo_label.transform.localScale;
 
-            if (temp.x.Equals(0f))
+            if (scale.x.Equals(0f))
             {
                 this.objBettingInfo_label.GetComponent<TweenScale>().PlayForward();
             }
@@ -608,9 +608,9 @@ public class PrefabUserScript : MonoBehaviour
             {
                 this.objBettingInfo_label.GetComponent<TweenScale>().duration = 0.2f;
 
-                Vector3 temp = this.objBettingInfo_label.transform.localScale;
+                Vector3 scale = this.objBettingInfo_label.transform.localScale;
 
-                if (temp.x.Equals(1f))
+                if (scale.x.Equals(1f))
                 {
                     this.objBettingInfo_label.GetComponent<TweenScale>().PlayReverse();
                 }
