@@ -19,8 +19,6 @@ public class PotChipManager : MonoBehaviour {
     public GameObject objPot;
     public TweenScale objPotBox;
 
-    private static EventDelegate.Callback pr; 
-    
     // Use this for initialization
     void Start () {
 	

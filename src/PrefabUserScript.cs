@@ -67,8 +67,6 @@ public class PrefabUserScript : MonoBehaviour
     public PopupPlayerInfo PopupPlayerInfo;
     public PopupGiftShop PopupGiftShop;
     
-    private System.Action<bool> potChipCb;
-
     public JsonClass.InGameUser userInfo;
 
     int UNCOVER_TIME;
