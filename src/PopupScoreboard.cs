@@ -66,7 +66,7 @@ public class PopupScoreboard : MonoBehaviour {
 	int noticeCnt = 0;
 
 	float miniScoreboardSize=23.5f;
-	float bigLoadSize=27;
+	float bigRoadSize=27;
 	float beadPlateSize=38;
 	float otherSize=9.5f;
 
@@ -323,7 +323,7 @@ public class PopupScoreboard : MonoBehaviour {
 					GameObject bigObj = NGUITools.AddChild (gridBigRoad, bigRoadPrefab.gameObject);
 					BigRoadItem bigColl = bigObj.GetComponent<BigRoadItem> ();
 					bigColl.SetItem(""+result.winner, result.winnerSum, result.bp, result.pp);
-					bigObj.transform.localPosition = new Vector3 (i * (bigLoadSize), -(j * (bigLoadSize)), 0);
+					bigObj.transform.localPosition = new Vector3 (i * (bigRoadSize), -(j * (bigRoadSize)), 0);
 				}
 			}
 		}
