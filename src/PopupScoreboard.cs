@@ -630,7 +630,7 @@ class ScoreMapObject{
 /// </summary>
 public class ScoreMap{
 	private int currentX;
-	private int[,] arMap_Big;
+	private int[,] gridMap;
 	private int size_x;
 	private int size_y;
 
@@ -640,14 +640,14 @@ public class ScoreMap{
 		this.size_x = x;
 		this.size_y = y;
 
-		this.arMap_Big = new int[x,y];
+		this.gridMap = new int[x,y];
 
 		this.data = score;
 		this.drawMap ();
 	}
 
 	public int[,] getMapData(){
-		return arMap_Big;
+		return gridMap;
 	}
 
 	public void drawMap(){
@@ -658,7 +658,7 @@ public class ScoreMap{
 		for (int i = 0; i < data.Count; i++) {
 			if (i == 0) {
 				preValue = (bool)data [i];
-				arMap_Big [x, y] = (bool)data [i]?1:-1;
+				gridMap [x, y] = (bool)data [i]?1:-1;
 			} else {
 				if (preValue == (bool)data [i]) {
 
@@ -678,7 +678,7 @@ public class ScoreMap{
 					return;
 				}
 
-				arMap_Big [x, y] = (bool)data [i]?1:-1;
+				gridMap [x, y] = (bool)data [i]?1:-1;
 				preValue = (bool)data [i];
 			}
 		}
@@ -691,11 +691,11 @@ public class ScoreMap{
 
 		// A mark equal to the one to the left in that row blocks going down, turning the streak
 		// right instead.
-		if (y - 1 > -1 && arMap_Big [x, y - 1] == insertValue) {
+		if (y - 1 > -1 && gridMap [x, y - 1] == insertValue) {
 			return false;
 		}
 
-		if (arMap_Big [x, y] != 0) {
+		if (gridMap [x, y] != 0) {
 			return false;
 		}
 		return true;
