@@ -219,8 +219,6 @@ public class PopupScoreboard : MonoBehaviour {
 
 		totalNatural = 0;
 
-		totalNatural = 0;
-
 		totalBP = 0;
 		totalPP = 0;
 	}
