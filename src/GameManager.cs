@@ -177,13 +177,13 @@ public class GameManager : MonoBehaviour {
                 TimeSpan dtime = DateTime.Now - pingTime;
                 // Only the seconds and milliseconds parts are combined. For example, 1 s 250 ms
                 // gives 1250.
-                double sec = (double)(dtime.Seconds * 1000 + dtime.Milliseconds);
-                Debug.Log("ROUTE_RCV_PING " + sec);
+                double ms = (double)(dtime.Seconds * 1000 + dtime.Milliseconds);
+                Debug.Log("ROUTE_RCV_PING " + ms);
 
                 // Under 200 ms shows four white bars, under 400 ms three white bars, and anything
                 // slower two red-tinted bars. For example, 150 shows four, 300 shows three and 650
                 // shows two.
-                if (sec < 200)
+                if (ms < 200)
                 {
                     spriteNetworkStatueList[0].gameObject.SetActive(true);
                     spriteNetworkStatueList[1].gameObject.SetActive(true);
@@ -192,7 +192,7 @@ public class GameManager : MonoBehaviour {
                     spriteNetworkStatueList[0].color = new Color(1f, 1f, 1f);
                     spriteNetworkStatueList[1].color = new Color(1f, 1f, 1f);
                 }
-                else if (sec < 400)
+                else if (ms < 400)
                 {
                     spriteNetworkStatueList[0].gameObject.SetActive(true);
                     spriteNetworkStatueList[1].gameObject.SetActive(true);
