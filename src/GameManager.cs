@@ -177,7 +177,7 @@ public class GameManager : MonoBehaviour {
                 TimeSpan dtime = DateTime.Now - pingTime;
                 // Only the seconds and milliseconds parts are combined. For example, 1 s 250 ms
                 // gives 1250.
-                double ms = (double)(dtime.Seconds * 1000 + dtime.Milliseconds);
+                double ms = dtime.Seconds * 1000 + dtime.Milliseconds;
                 Debug.Log("ROUTE_RCV_PING " + ms);
 
                 // Under 200 ms shows four white bars, under 400 ms three white bars, and anything
