@@ -617,9 +617,7 @@ public class GameManager : MonoBehaviour {
                 if (jsonObj.TryGetValue("where", out where)) { }
                 if (jsonObj.TryGetValue("leftTime", out leftTime)) { }
 
-                var _userId = userId.ToString();
-
-                bool isMe = Config.USER.userId.Equals(_userId);
+                bool isMe = Config.USER.userId.Equals(userId.ToString());
 
                 PrefabUserScript obj_user = GetUserObject(userId.ToString());
 
