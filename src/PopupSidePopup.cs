@@ -149,44 +149,44 @@ public class PopupSidePopup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only mission "4" shows an alert. An unknown city leaves i at 0 and str empty, so the first
-	/// mission's maxPoint is used with an empty key.
+	/// Only mission "4" shows an alert. An unknown city leaves cityIdx at 0 and textKey empty,
+	/// so the first mission's maxPoint is used with an empty key.
 	/// </summary>
 	public void OpenMissionAlert(string idx)
 	{
-		int i = 0;
+		int cityIdx = 0;
 		if (idx.Equals("4"))
 		{
-			string str = string.Empty;
+			string textKey = string.Empty;
 			switch (GameManager.tableInfo.city)
 			{
 				case "MANILA":
-					str = "Popup_DailyMission_Mission2_0_2Line";
-					i = 0;
+					textKey = "Popup_DailyMission_Mission2_0_2Line";
+					cityIdx = 0;
 					break;
 				case "SEOUL":
-					str = "Popup_DailyMission_Mission2_1_2Line";
-					i = 1;
+					textKey = "Popup_DailyMission_Mission2_1_2Line";
+					cityIdx = 1;
 					break;
 				case "SINGAPORE":
-					str = "Popup_DailyMission_Mission2_2_2Line";
-					i = 2;
+					textKey = "Popup_DailyMission_Mission2_2_2Line";
+					cityIdx = 2;
 					break;
 				case "LONDON":
-					str = "Popup_DailyMission_Mission2_3_2Line";
-					i = 3;
+					textKey = "Popup_DailyMission_Mission2_3_2Line";
+					cityIdx = 3;
 					break;
 				case "LAS_VEGAS":
-					str = "Popup_DailyMission_Mission2_4_2Line";
-					i = 4;
+					textKey = "Popup_DailyMission_Mission2_4_2Line";
+					cityIdx = 4;
 					break;
 				case "MACAU":
-					str = "Popup_DailyMission_Mission2_5_2Line";
-					i = 5;
+					textKey = "Popup_DailyMission_Mission2_5_2Line";
+					cityIdx = 5;
 					break;
 			}
-			labelMissionText.text = Localization.Get(str);
-			labelMissionText.text = labelMissionText.text.Replace("%n", Config.USER.dailyMission2[i].maxPoint.ToString());
+			labelMissionText.text = Localization.Get(textKey);
+			labelMissionText.text = labelMissionText.text.Replace("%n", Config.USER.dailyMission2[cityIdx].maxPoint.ToString());
 			objMissionAlert.PlayForward();
 		}		
 	}
