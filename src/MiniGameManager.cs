@@ -146,8 +146,8 @@ public class MiniGameManager : MonoBehaviour {
 				spriteTieBettingBoxR.color = new Color(255f/255f,73f/255f,1f/255f);
 
 				// Cannot underflow, because the check above guarantees balance >= total bets.
-				ulong cal = Utils.ConvertChipsStringToUlong(GameManager.myBalance)-(bettedTie+bettedBanker+bettedPlayer);
-				SetBalance(cal.ToString());
+				ulong leftBalance = Utils.ConvertChipsStringToUlong(GameManager.myBalance)-(bettedTie+bettedBanker+bettedPlayer);
+				SetBalance(leftBalance.ToString());
 				SetWager();
 			} else {
 				SetNotEnoughChips();
@@ -171,8 +171,8 @@ public class MiniGameManager : MonoBehaviour {
 				spritePlayerBettingBoxR.color = new Color(1f,1f,1f);
 
 
-				ulong cal = Utils.ConvertChipsStringToUlong(GameManager.myBalance)-(bettedTie+bettedBanker+bettedPlayer);
-				SetBalance(cal.ToString());
+				ulong leftBalance = Utils.ConvertChipsStringToUlong(GameManager.myBalance)-(bettedTie+bettedBanker+bettedPlayer);
+				SetBalance(leftBalance.ToString());
 				SetWager();
 			} else {
 				SetNotEnoughChips();
@@ -194,8 +194,8 @@ public class MiniGameManager : MonoBehaviour {
 				spriteBankerBettingBoxL.color = new Color(1f,1f,1f);
 				spriteBankerBettingBoxR.color = new Color(1f,1f,1f);
 
-				ulong cal = Utils.ConvertChipsStringToUlong(GameManager.myBalance)-(bettedTie+bettedBanker+bettedPlayer);
-				SetBalance(cal.ToString());
+				ulong leftBalance = Utils.ConvertChipsStringToUlong(GameManager.myBalance)-(bettedTie+bettedBanker+bettedPlayer);
+				SetBalance(leftBalance.ToString());
 				SetWager();
 			} else {
 				SetNotEnoughChips();
