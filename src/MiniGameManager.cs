@@ -109,11 +109,11 @@ public class MiniGameManager : MonoBehaviour {
 		labelWager.text = "$"+Utils.ConvertChipsStringToString((bettedTie+bettedBanker+bettedPlayer).ToString(),3);
 	}
 
-	public void SetWinner(string tbp) {
+	public void SetWinner(string winner) {
 		objPlayerWin.SetActive(false);
 		objBankerWin.SetActive(false);
 		objTieWin.SetActive(false);
-		switch(tbp) {
+		switch(winner) {
 		case "T":
 			objTieWin.SetActive(true);
 			break;
