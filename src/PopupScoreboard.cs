@@ -200,8 +200,7 @@ public class PopupScoreboard : MonoBehaviour {
 		}
 	}
 
-	public void ClearGridList(GameObject gridObj){
-		GameObject grid = gridObj.gameObject;
+	public void ClearGridList(GameObject grid){
 		int maxValue = grid.transform.childCount;
 		// Always removes child 0 using the count taken before the loop, since the child list can
 		// shrink while destroying.
