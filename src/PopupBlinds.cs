@@ -21,7 +21,6 @@ public class PopupBlinds : MonoBehaviour {
 
 	public void OpenPopup(string blindsMin,string blindsMax,EventDelegate.Callback callBack) {
 		labelBlinds.text = "$"+blindsMin+" / "+"$"+blindsMax;
-		cb = null;
 		// The callback is kept in a field so the finish handler reads whatever the latest
 		// OpenPopup call passed.
 		cb = callBack;
